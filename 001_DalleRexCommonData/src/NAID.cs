@@ -1,0 +1,36 @@
+using System;
+
+namespace DalleRex.CommonData
+{
+	/// <summary>
+	/// Summary description for NAID.
+	/// </summary>
+	public class NAID
+	{
+		#region Accessors
+		/// <summary>
+		/// Network-area id record; numbers default to 0 and the id to "".
+		/// </summary>
+		public Int32 Id
+		{
+			set{m_iId = value;}
+			get{return m_iId;}
+		}
+		public Int32 SiteId
+		{
+			set{m_iSite_Id = value;}
+			get{return m_iSite_Id;}
+		}
+		public string NAId
+		{
+			set{m_iNA_Id = value;}
+			get{return m_iNA_Id;}
+		}
+		#endregion
+		#region Variables
+		private Int32		m_iId					= 0;
+		private Int32		m_iSite_Id				= 0;
+		private string		m_iNA_Id				= "";
+		#endregion
+	}
+}

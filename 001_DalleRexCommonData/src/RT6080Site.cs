@@ -1,0 +1,47 @@
+using System;
+using DalleRex.CommonData;
+using CommonLib;
+
+namespace DalleRex.CommonData
+{
+	///<summary>
+	///	FileSet class that will contain all information from RT6080 files and facilitate conversion and preperation for 
+	///	other filetypes such as LGF.
+	///</summary>
+	public partial class RT6080Site
+	{
+		#region Variables
+		private string m_strSiteName  = "";
+		#endregion
+
+		#region Accessors
+		public	bool		DoesSiteIDConflictWithModuleID
+		{
+			set{m_bDoesSiteIDConflictWithModuleID = value;}
+			get{return m_bDoesSiteIDConflictWithModuleID;}
+		}
+		public	string		SiteSettingsString
+		{
+			get{return m_strSiteSettingsString.ToString();}
+			// Appends rather than replaces.
+			set{m_strSiteSettingsString.Append(value.ToString());}
+		}
+		public	long		ConfiguredDataIntervalTicks
+		{
+			// Get and set ignores defaults at LD level
+			get{return (long)(this.Lgfx.DataInterval * 10000000);}
+			set{lgfx.DataInterval = TimeSpan.FromTicks(value);}
+		}
+
+		public	string     SiteName
+		{
+			get {return m_strSiteName;     }
+			set {m_strSiteName = value;}
+		}
+		#endregion
+
+		public RT6080Site()
+		{
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using System.Linq;
+using DalleRex.CommonData;
+
+namespace DalleRex.CommonData
+{
+    /// <summary>
+    /// Copies the given sequence into an array once, so later changes to the source do not change
+    /// Messages.
+    /// </summary>
+    public class SendMessagesArgs<TMessageType> where TMessageType : MessageBase
+    {
+        public SendMessagesArgs(IEnumerable<TMessageType> messages)
+        {
+            List<TMessageType> list = new List<TMessageType>(messages);
+
+            Messages = list.ToArray();
+        }
+
+        public TMessageType[] Messages { get; private set; }
+
+    }
+}

@@ -1,0 +1,14 @@
+namespace Valmebex.Logger.DeltaSeries
+{
+    /// <summary>
+    /// Carries only the logger.
+    /// </summary>
+    public class ProgramRemoteEventArgs : LoggerEventArgs
+    {
+        public ProgramRemoteEventArgs(DeltaLogger logger) :
+            base(logger)
+        {
+
+        }
+    }
+}

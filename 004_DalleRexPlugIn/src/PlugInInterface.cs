@@ -1,0 +1,7 @@
+using DalleRex.CommonData;
+using DalleRex.CommonLib;
+using DalleRex.Log;
+
+namespace DalleRex.PlugIn
+{
+}
