@@ -7,7 +7,7 @@ namespace DalleRex.CommonData
     {
         public FileInfo FileLocation { get; set; }
 
-        protected BaseFileNode(NodeType type, String name, BaseNode parent) :
+        protected BaseFileNode(ObjectType type, String name, BaseNode parent) :
             base(type, name, parent) { }
 
         /// <summary>

@@ -9,32 +9,15 @@ namespace DalleRex.CommonData
     /// </summary>
     public class BaseNode
     {
-        /// <summary>
-        /// Flag values are powers of two so node types can be combined in masks.
-        /// </summary>
-        [Flags]
-        public enum NodeType
-        {
-            Unknown = 0,
-            Root = 1,
-            Group = 2,
-            SubGroup = 4,
-            Site = 8,
-            LoggedData = 16,
-            SetupData = 32,
-            EventData = 64,
-            SignalTest = 128
-        }
-
         #region Properties
-        public NodeType Type { get; private set; }
+        public ObjectType Type { get; private set; }
         public String Name { get; private set; }
         public BaseNode Parent { get; private set; }
         private List<BaseNode> Children { get; set; }
         public bool IsExpanded { get; private set; }
         #endregion Properties
 
-        protected BaseNode(NodeType type, String name, BaseNode parent)
+        protected BaseNode(ObjectType type, String name, BaseNode parent)
         {
             this.Type = type;
             this.Name = name;

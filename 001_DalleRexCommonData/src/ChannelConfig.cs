@@ -19,6 +19,11 @@ namespace DalleRex.CommonData
 		/// </summary>
 		public static string[] CHANNEL_IDS = new String[] {"D1a","D1b","A1","D2a","D2b","A2","Off","A3","A4","A5","A6","A7"};
 		/// <summary>
+		/// Root of the configuration file's XML namespace; the file's namespace is this root, "/" and
+		/// the format version.
+		/// </summary>
+		public const string XML_NAMESPACE = DalleRex.CommonData.LoggingFunction.XML_NAMESPACE_PREFIX;
+		/// <summary>
 		/// Older identifiers map by position onto the first six entries of CHANNEL_IDS, so both
 		/// arrays must stay aligned at those indices.
 		/// </summary>

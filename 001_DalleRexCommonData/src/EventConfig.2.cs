@@ -66,24 +66,6 @@ namespace DalleRex.CommonData
 		#endregion
 
 		/// <summary>
-		/// Constructor
-		/// </summary>
-		public EventConfig()
-		{
-		}
-		
-		/// <summary>
-		/// Parses a culture(invariant) double, overloaded for a default value
-		/// </summary>
-		/// <param name="strValue"></param>
-		/// <returns></returns>
-		public static double ParseDouble(string strValue)
-		{
-			// With no default supplied, an unparsable or null string yields NaN.
-			return ParseDouble(strValue, Double.NaN);
-		}
-
-		/// <summary>
 		/// Parses a culture(invariant) double
 		/// </summary>
 		/// <param name="strValue"></param>

@@ -10,7 +10,7 @@ namespace DalleRex.CommonData
 	/// <summary>
 	/// Configuration of an event on a logging function.
 	/// </summary>
-	public class EventConfig : PropertyChangeTracker
+	public partial class EventConfig : PropertyChangeTracker
 	{
 		private static LanguageConversion lc = new LanguageConversion();
 		public readonly LoggingFunctionConfig LoggingFunctionConfig;

@@ -126,7 +126,7 @@ namespace DalleRex.CommonData
 			set {m_theOffsetToStart = value;}
 		}
 
-		public string Type
+		public EventDataBlockTypes Type
 		{
 			set{mbtType = value;}
 			get{return mbtType;}
@@ -148,13 +148,13 @@ namespace DalleRex.CommonData
         {
             foreach (string sKey in nvc.Keys)
             {
-                if (mbtType == sKey)
+                if (mbtType.ToString() == sKey)
                 {
                     return nvc[sKey];
 
                 }
             }
-            return mbtType;
+            return mbtType.ToString();
         }
 
 		public string Settings
@@ -230,7 +230,7 @@ namespace DalleRex.CommonData
 		private int m_StartSamplingPoint = -1;
 		private int m_EndSamplingPoint = -1;
 		private long m_theOffsetToStart = 0;
-		private string mbtType = "";
+		private EventDataBlockTypes mbtType = EventDataBlockTypes.Generic;
 		private string msSettings = "";
 		private string msUnits = "";
 		private double mdP = 0;

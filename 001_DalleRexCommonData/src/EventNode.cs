@@ -9,7 +9,7 @@ namespace DalleRex.CommonData
     public class EventNode : BaseFileNode
     {
         protected EventNode(string name, BaseNode parent)
-            : base(NodeType.EventData, name, parent)
+            : base(ObjectType.EventData, name, parent)
         {
         }
 

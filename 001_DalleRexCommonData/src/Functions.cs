@@ -16,7 +16,7 @@ namespace DalleRex.CommonData
         /// The base unit is always present with multiplier 1; later pairs for a unit already
         /// present are ignored.
         /// </summary>
-        internal UnitGroup(DataUnitsEnum baseUnit, LoggingFunctionEnum dataType, IEnumerable<UnitPair> unitsPairs)
+        internal UnitGroup(DataUnitsEnum baseUnit, LoggingFunctionEnum dataType, params UnitPair[] unitsPairs)
         {
             this.BaseUnit = baseUnit;
             this.DataType = dataType;

@@ -7,7 +7,7 @@ namespace DalleRex.CommonData
     public class GroupNode : BaseNode
     {
         protected GroupNode(string name, BaseNode parent)
-            : base(NodeType.Group, name, parent)
+            : base(ObjectType.Group, name, parent)
         {
         }
 

@@ -22,6 +22,25 @@ namespace DalleRex.CommonData
 			get {return Language.getResourceManagerInstance();}
 		}
 		#endregion
+		/// <summary>
+		/// Labels of this assembly's Language resources.
+		/// </summary>
+		public static string srDeltaSeries
+		{
+			get {return LoggerConfig.commonDataResourceManager.GetString("srDeltaSeries");}
+		}
+		public static string srMob
+		{
+			get {return LoggerConfig.commonDataResourceManager.GetString("srMob");}
+		}
+		public static string srSiteID
+		{
+			get {return LoggerConfig.commonDataResourceManager.GetString("srSiteID");}
+		}
+		public static string srSerial
+		{
+			get {return LoggerConfig.commonDataResourceManager.GetString("srSerial");}
+		}
 		#endregion
 		#region Private
 		private static CommonLib.ResExtManager            m_objResourceManager;

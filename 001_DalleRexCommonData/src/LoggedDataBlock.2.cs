@@ -11,13 +11,8 @@ namespace DalleRex.CommonData
 		#region Accessors
 		public LoggingFunction LoggingFunction
 		{
-			set {m_objLoggingFunction = value;}
-			get {return m_objLoggingFunction;}
-		}
-		public double this[int index]
-		{
-			// Throws if the stored reading is not a boxed double.
-			get {return (double)DataReadings[index];}
+			set {m_objOwnerLoggingFunction = value;}
+			get {return m_objOwnerLoggingFunction;}
 		}
 		/// <summary>
 		/// Always returns true whatever arguments are given.
@@ -27,13 +22,5 @@ namespace DalleRex.CommonData
 			get {return true;}
 		}
 		#endregion
-		#region Privates
-		private LoggingFunction m_objLoggingFunction = null;
-		#endregion
-
-		public LoggedDataBlock(LoggingFunction loggingFunction)
-		{
-			m_objLoggingFunction = loggingFunction;
-		}
 	}
 }

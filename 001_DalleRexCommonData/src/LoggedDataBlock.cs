@@ -6,7 +6,7 @@ namespace DalleRex.CommonData
   /// <summary>
   /// Summary description for LoggedDataBlock.
   /// </summary>
-  public class LoggedDataBlock
+  public partial class LoggedDataBlock
   {
     #region Member Variables
     protected LoggingFunction m_objOwnerLoggingFunction;

@@ -7,7 +7,7 @@ namespace DalleRex.CommonData
     public class LoggedDataNode : BaseFileNode
     {
         protected LoggedDataNode(string name, BaseNode parent)
-            : base(NodeType.LoggedData, name, parent)
+            : base(ObjectType.LoggedData, name, parent)
         {
         }
 

@@ -1253,7 +1253,7 @@ namespace DalleRex.CommonData
 								arFilled.Add(objReading.Attributes["filled"].Value.ToUpper() == "TRUE");
 							}
 							// Unparsable, NaN or infinite readings become NO_VALUE.
-							double dReading = EventConfig.ParseDouble(objReading.InnerText);
+							double dReading = EventConfig.ParseDouble(objReading.InnerText, double.NaN);
 							if (double.IsInfinity(dReading) || double.IsNaN(dReading))
 							{
 								dReading = NO_VALUE;

@@ -31,7 +31,20 @@ namespace DalleRex.CommonData
 				return GetModifiedProperties().Length != 0;
 			}
 		}
-		public	bool IgnoreProperty(string strPropertyName)
+		/// <summary>
+		/// Adds a property to the names that the snapshot, the dirty check and the rollback skip.
+		/// </summary>
+		public void IgnoreProperty(string strPropertyName)
+		{
+			if (!IsIgnoredProperty(strPropertyName))
+			{
+				string[] arProperties = new string[m_arPropertiesToIgnore.Length + 1];
+				m_arPropertiesToIgnore.CopyTo(arProperties, 0);
+				arProperties[m_arPropertiesToIgnore.Length] = strPropertyName;
+				m_arPropertiesToIgnore = arProperties;
+			}
+		}
+		public	bool IsIgnoredProperty(string strPropertyName)
 		{
 			bool retVal = false;
 			foreach (string ignoredProp in m_arPropertiesToIgnore)
@@ -49,7 +62,7 @@ namespace DalleRex.CommonData
 			ArrayList retList = new ArrayList();
 			foreach (PropertyInfo prop in this.GetType().GetProperties())
 			{
-				if (!IgnoreProperty(prop.Name))
+				if (!IsIgnoredProperty(prop.Name))
 				{
 					object val = m_objProperyChanges[prop.Name];
 					// A property whose value is null throws here on ToString.
@@ -74,7 +87,7 @@ namespace DalleRex.CommonData
 			// Public fields are not properties, so changes to them are never tracked.
 			foreach (PropertyInfo prop in this.GetType().GetProperties())
 			{
-				if(!IgnoreProperty(prop.Name))
+				if(!IsIgnoredProperty(prop.Name))
 				{
 					m_objProperyChanges.Add(prop.Name, prop.GetValue(this, null));
 				}
@@ -84,7 +97,7 @@ namespace DalleRex.CommonData
 		{
 			foreach (string strPropName in m_objProperyChanges.Keys)
 			{
-				if (!IgnoreProperty(strPropName))
+				if (!IsIgnoredProperty(strPropName))
 				{
 					// Snapshot values are written back through the setters; a read-only property
 					// in the snapshot throws here.

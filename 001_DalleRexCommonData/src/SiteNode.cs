@@ -10,7 +10,7 @@ namespace DalleRex.CommonData
 	public class SiteNode : BaseFileNode 
 	{
         #region Protected methods
-        protected SiteNode(string name, BaseNode parent) : base(NodeType.Site, name, parent) 
+        protected SiteNode(string name, BaseNode parent) : base(ObjectType.Site, name, parent) 
 		{
             LoggerFamily = "";
             PhoneNumber = "";

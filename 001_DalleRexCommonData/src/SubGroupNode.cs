@@ -7,7 +7,7 @@ namespace DalleRex.CommonData
     public class SubGroupNode : BaseNode
     {
         protected SubGroupNode(string name, BaseNode parent)
-            : base(NodeType.SubGroup, name, parent)
+            : base(ObjectType.SubGroup, name, parent)
         {
         }
 

@@ -1,0 +1,28 @@
+namespace DalleRex.CommonData {
+    /// <summary>
+    /// Reading intervals; each value is the interval's length in seconds, and riUnknown (0) sorts
+    /// first. A month is counted as 28 days, as ReadingInterval.Parse does.
+    /// </summary>
+    public enum ReadingIntervalEnum {
+        riUnknown = 0,
+        ri1sec = 1,
+        ri2sec = 2,
+        ri5sec = 5,
+        ri10sec = 10,
+        ri15sec = 15,
+        ri30sec = 30,
+        ri1min = 60,
+        ri2min = 120,
+        ri5min = 300,
+        ri10min = 600,
+        ri15min = 900,
+        ri30min = 1800,
+        ri1hour = 3600,
+        ri2hour = 7200,
+        ri6hour = 21600,
+        ri12hour = 43200,
+        ri1day = 86400,
+        ri1week = 604800,
+        ri1month = 2419200
+    }
+}

@@ -1,0 +1,14 @@
+namespace DalleRex.CommonData {
+    /// <summary>
+    /// How each reading of a logging function was formed over its interval.
+    /// </summary>
+    public enum ReadingsTypeEnum {
+        Unknown = 0,
+        Average,
+        Min,
+        Max,
+        PeriodTotal,
+        CumulativeTotal,
+        Comparison
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for the maker's CommonLib library, which can't be had. Written from the callers in part 001
+// (EventDataBlock): only the members they read.
+namespace CommonLib
+{
+	/// <summary>
+	/// What a data file's name tells: the site name and the numeric site ids ("NULL" when the name has none).
+	/// </summary>
+	public class FileNameInformation
+	{
+		private string m_strSite = "";
+		private string[] m_arNumericSiteId = new string[] { "NULL" };
+
+		public string Site
+		{
+			get { return m_strSite; }
+			set { m_strSite = value == null ? "" : value; }
+		}
+
+		public string[] numeric_SiteId
+		{
+			get { return m_arNumericSiteId; }
+			set { m_arNumericSiteId = value; }
+		}
+	}
+}
