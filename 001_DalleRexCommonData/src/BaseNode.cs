@@ -32,12 +32,12 @@ namespace DalleRex.CommonData
         }
 
         /// <summary>
-        /// reflectionType must have a constructor taking (name, parent); the new node adds itself
+        /// reflectionType must have a constructor, public or protected, taking (name, parent); the new node adds itself
         /// to its parent unless the parent is null.
         /// </summary>
         protected static BaseNode Create(Type reflectionType, String name, BaseNode parent, Boolean isExpanded)
         {
-            BaseNode node = (BaseNode)Activator.CreateInstance(reflectionType, name, parent);
+            BaseNode node = (BaseNode)Activator.CreateInstance(reflectionType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new object[] { name, parent }, null);
             node.IsExpanded = isExpanded;
 
             if (node.Parent != null)

@@ -11,7 +11,7 @@ namespace DalleRex.CommonData
         private ObjectType m_DataType;
         private ObjectType m_SubDataType;
 
-        protected System.Collections.ArrayList m_Children;
+        protected System.Collections.ArrayList m_Children = new System.Collections.ArrayList();
         private bool m_IsExpanded;
         private String m_Notes;
         #endregion Data Fields

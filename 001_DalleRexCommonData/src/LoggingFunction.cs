@@ -1184,7 +1184,7 @@ namespace DalleRex.CommonData
 							double dX = Convert.ToDouble(GetXMLAttributeValue(objLabel, "X", "no X co-ordinate"));
 							double dY = Convert.ToDouble(GetXMLAttributeValue(objLabel, "Y", "no Y co-ordinate"));
 							double dWidth = Convert.ToDouble(GetXMLAttributeValue(objLabel, "Width", "no width"));
-							double dHeight = Convert.ToDouble(GetXMLAttributeValue(objLabel, "Height", "no width"));
+							double dHeight = Convert.ToDouble(GetXMLAttributeValue(objLabel, "Height", "no height"));
 							DateTime dtPoint = DateTime.Parse(GetXMLAttributeValue(objLabel, "DateTime", "no date time"));
 							string strText = GetXMLAttributeValue(objLabel, "Text", "no text found");
 							DataLabel.VersionEnum eVersion = (DataLabel.VersionEnum)Enum.Parse(typeof(DataLabel.VersionEnum), GetXMLAttributeValue(objLabel, "Version", "OriginalGraph"));

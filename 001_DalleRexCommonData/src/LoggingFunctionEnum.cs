@@ -25,6 +25,8 @@ namespace DalleRex.CommonData {
         Energy,
         UVEnergy,
         UVIntensity,
-        Unknown
+        Unknown,
+        // The event and pulse inputs of Delta series loggers (Valmebex.Logger.DeltaSeries).
+        Events
     }
 }

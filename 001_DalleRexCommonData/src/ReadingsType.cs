@@ -80,6 +80,15 @@ namespace DalleRex.CommonData {
                     case ReadingsTypeEnum.Comparison:
                         sReadingsType = (bEnglishValue ? "Comparison" : resourceManager.GetString("srComparison"));
                         break;
+                    case ReadingsTypeEnum.Reading:
+                    case ReadingsTypeEnum.Events:
+                    case ReadingsTypeEnum.MinMax:
+                    case ReadingsTypeEnum.Rate:
+                    case ReadingsTypeEnum.Raw:
+                    case ReadingsTypeEnum.Standard:
+                        // The Delta series readings have no resource text; their name is used.
+                        sReadingsType = m_eReadingsType.ToString();
+                        break;
                     default:
                         sReadingsType = (bEnglishValue ? "Unknown" : resourceManager.GetString("srUnknown"));
                         break;
@@ -97,6 +106,13 @@ namespace DalleRex.CommonData {
         public static ReadingsTypeEnum Parse(string value) {
             ReadingsTypeEnum eReadingsType = ReadingsTypeEnum.Unknown;
             string sReadingsType = value.ToUpper();
+            // The Delta series readings are matched by their whole name first, so "MinMax" is not
+            // read as Min.
+            foreach (ReadingsTypeEnum eDelta in new[] { ReadingsTypeEnum.Reading, ReadingsTypeEnum.Events, ReadingsTypeEnum.MinMax,
+                                                        ReadingsTypeEnum.Rate, ReadingsTypeEnum.Raw, ReadingsTypeEnum.Standard }) {
+                if (sReadingsType == eDelta.ToString().ToUpper())
+                    return eDelta;
+            }
             if (sReadingsType.StartsWith("AV") ||
                  sReadingsType.StartsWith(resourceManager.GetString("srAverage").ToUpper())  ||
                  sReadingsType.StartsWith(resourceManager.GetString("srAverageAbr").ToUpper()) ) {

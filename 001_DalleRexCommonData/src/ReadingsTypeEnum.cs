@@ -9,6 +9,13 @@ namespace DalleRex.CommonData {
         Max,
         PeriodTotal,
         CumulativeTotal,
-        Comparison
+        Comparison,
+        // The readings of Delta series channels (Valmebex.Logger.DeltaSeries).
+        Reading,
+        Events,
+        MinMax,
+        Rate,
+        Raw,
+        Standard
     }
 }

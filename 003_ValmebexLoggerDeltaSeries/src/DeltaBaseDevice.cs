@@ -19,7 +19,7 @@ namespace Valmebex.Logger.DeltaSeries
 
         public USBDevice Device { get; private set; }
 
-        private void UpdateDevice(USBDevice device)
+        protected void UpdateDevice(USBDevice device)
         {
             if (this.Device != null)
             {

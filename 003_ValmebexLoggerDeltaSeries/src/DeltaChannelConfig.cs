@@ -3,6 +3,7 @@ using System.Collections;
 using System.Xml;
 
 using DalleRex.CommonData;
+using static DalleRex.CommonData.LoggerConfig;
 using Valmebex.Logger.DeltaSeries.Commands;
 using Valmebex.Logger.DeltaSeries.Fields;
 
@@ -90,7 +91,7 @@ namespace Valmebex.Logger.DeltaSeries
         /// <summary>
         /// Keeps LoggingFunction in step with later changes to the analogue channel's description.
         /// </summary>
-        void ChannelDescriptionEnum_ValueChanged(object sender, ValueChangedEventsArgs<byte> e)
+        void ChannelDescriptionEnum_ValueChanged(object sender, ValueChangedEventsArgs<LoggingFunctionEnum> e)
         {
             LoggingFunction = (m_channel as AnalogueChannel).AnalogueCommand.ChannelDescriptionEnum.Value;
         }
@@ -244,7 +245,7 @@ namespace Valmebex.Logger.DeltaSeries
         /// a daily min/max. Digital channels also get a daily rate. Clearing the list first stops
         /// repeated saves from adding duplicates.
         /// </summary>
-        private void BuildLoggingFunctions()
+        internal void BuildLoggingFunctions()
         {
             if (IsAnalogue)
             {
@@ -255,23 +256,23 @@ namespace Valmebex.Logger.DeltaSeries
                     // Voltage
                     LoggingFunctions.Add(new LoggingFunctionConfig(this)
                     {
-                        ReadingsType = ReadingsType.Reading,
+                        ReadingsType = ReadingsTypeEnum.Reading,
                         DataUnits = new DataUnitsType(channel.AnalogueCommand.UnitsEnum.Value),
-                        DataInterval = TimeIntervalClass.ToTimeSpan(TimeInterval.OneDay)
+                        DataInterval = TimeIntervalClass.ToTimeSpan(TimeInterval.TWENTYFOUR_HOUR)
                     });
                     // Eng Units
                     LoggingFunctions.Add(new LoggingFunctionConfig(this)
                     {
-                        ReadingsType = ReadingsType.Events,
+                        ReadingsType = ReadingsTypeEnum.Events,
                         DataUnits = new DataUnitsType(channel.AnalogueCommand.UnitsEnum.Value),
                         DataInterval = TimeIntervalClass.ToTimeSpan(channel.AnalogueCommand.LogInterval.Value)
                     });
                     // Min max
                     LoggingFunctions.Add(new LoggingFunctionConfig(this)
                     {
-                        ReadingsType = ReadingsType.MinMax,
+                        ReadingsType = ReadingsTypeEnum.MinMax,
                         DataUnits = new DataUnitsType(channel.AnalogueCommand.UnitsEnum.Value),
-                        DataInterval = TimeIntervalClass.ToTimeSpan(TimeInterval.OneDay)
+                        DataInterval = TimeIntervalClass.ToTimeSpan(TimeInterval.TWENTYFOUR_HOUR)
                     });
                 }
             }
@@ -285,29 +286,29 @@ namespace Valmebex.Logger.DeltaSeries
                     // Pulse Count
                     LoggingFunctions.Add(new LoggingFunctionConfig(this)
                     {
-                        ReadingsType = ReadingsType.Reading,
+                        ReadingsType = ReadingsTypeEnum.Reading,
                         DataUnits = new DataUnitsType(channel.DigitalCommand.UnitsEnum.Value),
-                        DataInterval = TimeIntervalClass.ToTimeSpan(TimeInterval.OneDay)
+                        DataInterval = TimeIntervalClass.ToTimeSpan(TimeInterval.TWENTYFOUR_HOUR)
                     });
                     // Eng Units
                     LoggingFunctions.Add(new LoggingFunctionConfig(this)
                     {
-                        ReadingsType = ReadingsType.Events,
+                        ReadingsType = ReadingsTypeEnum.Events,
                         DataUnits = new DataUnitsType(channel.DigitalCommand.UnitsEnum.Value),
                         DataInterval = TimeIntervalClass.ToTimeSpan(channel.DigitalCommand.LogInterval.Value)
                     });
                     // Min max
                     LoggingFunctions.Add(new LoggingFunctionConfig(this)
                     {
-                        ReadingsType = ReadingsType.MinMax,
+                        ReadingsType = ReadingsTypeEnum.MinMax,
                         DataUnits = new DataUnitsType(channel.DigitalCommand.UnitsEnum.Value),
-                        DataInterval = TimeIntervalClass.ToTimeSpan(TimeInterval.OneDay)
+                        DataInterval = TimeIntervalClass.ToTimeSpan(TimeInterval.TWENTYFOUR_HOUR)
                     });
                     // Rate
                     LoggingFunctions.Add(new LoggingFunctionConfig(this)
                     {
-                        ReadingsType = ReadingsType.Rate,
-                        DataInterval = TimeIntervalClass.ToTimeSpan(TimeInterval.OneDay)
+                        ReadingsType = ReadingsTypeEnum.Rate,
+                        DataInterval = TimeIntervalClass.ToTimeSpan(TimeInterval.TWENTYFOUR_HOUR)
                     });
                 }
             }

@@ -14,9 +14,8 @@ using Valmebex.Logger.DeltaSeries.Fields;
 using Valmebex.Utilities;
 
 
-using LevelNamespace = Valmebex.ExternalDataCore.Channel;
+using LevelNamespace = Valmebex.Logger.DeltaSeries;
 using Valmebex.UILibrary;
-using DalleRex.CommonData.Interfaces;
 namespace Valmebex.Logger.DeltaSeries
 {
 	/// <summary>
@@ -873,6 +872,43 @@ namespace Valmebex.Logger.DeltaSeries
         }
 
         /// <summary>
+        /// The fields whose changes can change the compression state: those of the configuration
+        /// commands of the first digital and the first analogue channel, and the analogue type.
+        /// </summary>
+        private List<Field> m_CompressionFields = new List<Field>();
+
+        /// <summary>
+        /// Hooks PossibleSMSCompressionStateChange to the fields of the current first digital and
+        /// first analogue channel.
+        /// </summary>
+        private void AttachMessageCompressionEvents()
+        {
+            DettachMessageCompressionEvents();
+            var digitalChannel = DigitalChannels.FirstOrDefault();
+            if (digitalChannel != null)
+                m_CompressionFields.AddRange(digitalChannel.Configuration.Fields);
+            var analogueChannel = AnalogueChannels.FirstOrDefault();
+            if (analogueChannel != null)
+            {
+                m_CompressionFields.AddRange(analogueChannel.Configuration.Fields);
+                m_CompressionFields.Add(analogueChannel.AnalogueType);
+            }
+            foreach (var field in m_CompressionFields)
+                field.UntypedValueChanged += PossibleSMSCompressionStateChange;
+        }
+
+        /// <summary>
+        /// Unhooks the fields AttachMessageCompressionEvents hooked, even if the layout has changed
+        /// since.
+        /// </summary>
+        private void DettachMessageCompressionEvents()
+        {
+            foreach (var field in m_CompressionFields)
+                field.UntypedValueChanged -= PossibleSMSCompressionStateChange;
+            m_CompressionFields.Clear();
+        }
+
+        /// <summary>
         /// When a channel becomes a shadow, its config entry is taken out of base.Channels and it
         /// is linked to a parent. The parent is found by offset: digital channel number 2 pairs
         /// with DigitalChannels[0], and analogue channel number 3 pairs with AnalogueChannels[0].
@@ -1433,13 +1469,13 @@ namespace Valmebex.Logger.DeltaSeries
                 {
                     var commands = new[]{ new {
                                             Path = string.Format("//OutputGroup[@Index='{0}']/RegularOutput", item.Index), 
-                                            Command = item.RegularOutput}, 
+                                            Command = (DeltaCommand)item.RegularOutput}, 
                                         new {
                                             Path = string.Format("//OutputGroup[@Index='{0}']/AutomaticOutput", item.Index),
-                                            Command = item.AutomaticOutput},
+                                            Command = (DeltaCommand)item.AutomaticOutput},
                                         new {
                                             Path = string.Format("//OutputGroup[@Index='{0}']/OutputSetup", item.Index),
-                                            Command =  item.SetupCommand}
+                                            Command =  (DeltaCommand)item.SetupCommand}
                     };
 
                     foreach (var path in commands)

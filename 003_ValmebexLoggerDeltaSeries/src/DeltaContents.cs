@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
-using Valmebex.Logger.DeltaSeries.Functions;
 using Valmebex.Logger.DeltaSeries.Fields;
 using Valmebex.Logger.DeltaSeries.Enumerations;
-using Valmebex.Logger.DeltaSeries.Helpers;
 
 namespace Valmebex.Logger.DeltaSeries
 {

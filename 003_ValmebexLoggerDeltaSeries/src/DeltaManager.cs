@@ -220,6 +220,7 @@ namespace Valmebex.Logger.DeltaSeries
             logger.ProgramCompleted += logger_ProgramCompleted;
             logger.ReadbackCompleted += logger_ReadbackCompleted;
             logger.LoggerMessage += logger_LoggerMessage;
+            logger.SignalStrengthResultsReceived += logger_SignalStrengthResultsReceived;
         }
         private void RemoveLoggerEventHandlers(DeltaLogger logger)
         {
@@ -231,6 +232,7 @@ namespace Valmebex.Logger.DeltaSeries
             logger.ProgramCompleted -= logger_ProgramCompleted;
             logger.ReadbackCompleted -= logger_ReadbackCompleted;
             logger.LoggerMessage -= logger_LoggerMessage;
+            logger.SignalStrengthResultsReceived -= logger_SignalStrengthResultsReceived;
         }
 
         public DeltaManagerStartResult Start()

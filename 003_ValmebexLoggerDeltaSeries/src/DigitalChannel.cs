@@ -189,7 +189,7 @@ namespace Valmebex.Logger.DeltaSeries {
 	    }
 
         // When the conversion fails, the TCAL field keeps its old value.
-        if (DalleRex.CommonData.DataUnitsType.TryConvertUnits(fcal, DalleRex.CommonData.DataUnitsEnum.Litre, vol.Unit.DataUnitsEnum, out dConverted))
+        if (DalleRex.CommonData.DataUnitsType.TryConvertUnits(fcal, DalleRex.CommonData.DataUnitsEnum.Litres, vol.Unit.DataUnitsEnum, out dConverted))
         { cal.Value = (float)dConverted; }
 	}
 	#endregion
@@ -282,7 +282,7 @@ namespace Valmebex.Logger.DeltaSeries {
 	/// <summary>
 	/// Any sub channel other than B is treated as A. The texts start as the data alarm texts under
 	/// the channel function name. When events are on, the event block type replaces them, except
-	/// General, which returns and leaves the existing descriptions untouched.
+	/// Generic, which returns and leaves the existing descriptions untouched.
 	/// </summary>
 	public void SetAlarmDescriptions( SubChannel subChannel )
 	{
@@ -309,7 +309,7 @@ namespace Valmebex.Logger.DeltaSeries {
 					    High=AlarmString.dataalarm.HighStateText,
 					    Low=AlarmString.dataalarm.LowStateText};
 
-	    if ( eventType != EventType.None )
+	    if ( eventType != EventType.NoDigitalEvent )
 	    {
 		switch ( eventConfig.EventType.Value )
 		{
@@ -337,7 +337,7 @@ namespace Valmebex.Logger.DeltaSeries {
 			Low = AlarmString.pump.LowStateText
 		    };
 		    break;
-        case DalleRex.CommonData.EventDataBlockTypes.General:
+        case DalleRex.CommonData.EventDataBlockTypes.Generic:
 		    return;
 		}
 	    }

@@ -1,5 +1,4 @@
 using System;
-using Valmebex.Logger.DeltaSeries.Functions;
 
 namespace Valmebex.Logger.DeltaSeries
 {

@@ -10,7 +10,7 @@ namespace DalleRex.PlugIn
 	/// </summary>
 	public class NativeList : CollectionBase
 	{
-        private System.Resources.ResourceManager resourceManager = new ResourceManager("DalleRex.CommonData.Language",
+        private System.Resources.ResourceManager resourceManager = new ResourceManager("DalleRex.PlugIn.Language",
                                                             Assembly.GetExecutingAssembly());
 		public NativeList()
 		{

@@ -202,16 +202,16 @@ namespace DalleRex.PlugIn
             }
 
 			objStatusBarPanel.Parent.Controls.Add(m_ProgressBar);					
-			// Panel width is a 100 px bar plus 4, or 100 plus twice the button width plus 8 when
-			// the button is created.
+			// Panel width is a 100 px bar plus 4, or 100 plus twice the button width plus 8 with
+			// the button. It is written only when it changes, since writing it repaints the panel.
 			if (this.HasAbortButton && (m_btnAbort == null))
 			{
 				this.CreateAbortButton(objStatusBarPanel);
-				objStatusBarPanel.Width = 100 + m_btnAbort.Width * 2 + 8;
 			}
-			else
+			int iPanelWidth = this.HasAbortButton ? 100 + m_btnAbort.Width * 2 + 8 : 100 + 4;
+			if (objStatusBarPanel.Width != iPanelWidth)
 			{
-				objStatusBarPanel.Width = 100 + 4;
+				objStatusBarPanel.Width = iPanelWidth;
 			}
 			
 			// The bar is 100 px wide and ends 2 px inside the panel's right edge. With X 300 and
@@ -229,26 +229,15 @@ namespace DalleRex.PlugIn
             
             m_ProgressBar.Bounds = objRectangle;
             
-            // The text is right-aligned against the bar by its measured width and vertically
-            // centred on the parent. With parent width 800, text 60 and no button, X = 800 - (60 +
-            // 100 + 8) = 632.
+            // The text is right-aligned against the bar by its measured width, PROGRESS_BAR_GAP
+            // before it, and vertically centred on the parent. With the bar at X 302 and text 60,
+            // X = 302 - (60 + 2) = 240.
             if (Text != "")
             {
                 StringFormat format = new StringFormat();
                 format.Alignment = StringAlignment.Near;
                 format.LineAlignment = StringAlignment.Center;
-				int iXpos = 0;
-				if (this.HasAbortButton)
-				{
-					iXpos =	objStatusBarPanel.Parent.Width - 
-						((int)objTextSizeF.Width + 100 + m_btnAbort.Width + 8);
-				}
-				else
-				{
-					iXpos =
-						objStatusBarPanel.Parent.Width -
-						((int)objTextSizeF.Width + 100 + 8);
-				}
+				int iXpos = objRectangle.X - ((int)objTextSizeF.Width + PROGRESS_BAR_GAP);
 				objGraphics.DrawString(Text, 
 					objStatusBarPanel.Parent.Font,
 					new SolidBrush(
@@ -266,12 +255,12 @@ namespace DalleRex.PlugIn
         /// <param name="e"></param>
         private void DrawStatusPanelProgress(object sender, StatusBarDrawItemEventArgs e)
         {
-			// Fresh bounds are stored before layout. Drawing uses a new Graphics from the parent
-			// rather than e.Graphics.
+			// Fresh bounds are stored before layout. Drawing uses e.Graphics: under Mono the status
+			// bar paints through a buffer, which covers what a new Graphics from the parent draws.
 			Bounds = e.Bounds;
 			if (m_objPWStatusBarPanel != null && m_objPWStatusBarPanel.Parent != null)
 			{
-				Draw(m_objPWStatusBarPanel.Parent.CreateGraphics(), m_objPWStatusBarPanel);
+				Draw(e.Graphics, m_objPWStatusBarPanel);
 			}
         }
 
@@ -307,12 +296,11 @@ namespace DalleRex.PlugIn
         }
 
         /// <summary>
-        /// Value 0 assumes Minimum is 0 or less. The bar and button are hidden explicitly whatever
-        /// the range.
+        /// Value returns to Minimum. The bar and button are hidden explicitly whatever the range.
         /// </summary>
         public void Clear()
         {
-            this.Value = 0;
+            this.Value = this.Minimum;
             this.Text = "";
             if (m_btnAbort != null)
             {

@@ -290,7 +290,7 @@ namespace Valmebex.Logger.DeltaSeries.Additions
                     if (a_Header.Length == 3)
                     {
                         // SECF or SECFA data. Fixed 500 ppr 60 seconds
-                        message.Interval = TimeInterval.Second60;
+                        message.Interval = TimeInterval.ONE_MIN;
                         int iDay = ((a_Header[0] & 3) << 3) + ((a_Header[1] & 224) >> 5);
                         int iMonth = ((a_Header[1] & 30) >> 1);
 
@@ -305,14 +305,14 @@ namespace Valmebex.Logger.DeltaSeries.Additions
                         // channel; IndexOf compares references.
                         if (messages.IndexOf(message) == 0)
                         {
-                            message.ChannelType = LoggingFunctionEnum.LINEAR;
-                            message.ChannelUnits = DataUnitsEnum.METRIC;
+                            message.ChannelType = LoggingFunctionEnum.Flow;
+                            message.ChannelUnits = DataUnitsEnum.LitresPerSecond;
                             message.ChannelNumber = new ChannelIndex(1, ChannelType.Analogue, SubChannel.Flow);
                         }
                         else
                         {
-                            message.ChannelType = LoggingFunctionEnum.DIFFERENTIAL;
-                            message.ChannelUnits = DataUnitsEnum.BARS;
+                            message.ChannelType = LoggingFunctionEnum.Pressure;
+                            message.ChannelUnits = DataUnitsEnum.Bar;
                             message.ChannelNumber =
                                 new ChannelIndex(1, ChannelType.AnalogueDifferential, SubChannel.Pressure);
                         }
@@ -332,7 +332,7 @@ namespace Valmebex.Logger.DeltaSeries.Additions
                             // Generic layout: byte 6 is the interval, 7 the channel type, 8 the
                             // units; bytes 9 to 11 are not read.
                             message.Interval = (TimeInterval)a_Header[6];
-                            message.TotaliserUnits = DataUnitsEnum.LITRES;
+                            message.TotaliserUnits = DataUnitsEnum.Litres;
                             message.ChannelType = (LoggingFunctionEnum)a_Header[7];
                             message.ChannelUnits = (DataUnitsEnum)a_Header[8];
                         }
@@ -343,9 +343,9 @@ namespace Valmebex.Logger.DeltaSeries.Additions
                             // units.
                             message.Interval = (TimeInterval)((ushort)a_Header[6] & (ushort)0x0F);
                             message.ChannelUnits = (DataUnitsEnum)(a_Header[11] >> 2);
-                            if (message.ChannelUnits == DataUnitsEnum.UnDefined)
+                            if (message.ChannelUnits == DataUnitsEnum.None)
                             {
-                                message.ChannelUnits = DataUnitsEnum.METRIC;
+                                message.ChannelUnits = DataUnitsEnum.LitresPerSecond;
                             }
 
                             message.ChannelType = GetMessageDataType(message.ChannelUnits);
@@ -392,7 +392,7 @@ namespace Valmebex.Logger.DeltaSeries.Additions
             var messageDataType = DataUnitsType.GetUnitGroups()
                 .Where(p => (p.BaseUnit == dataUnit) || p.Units.ContainsKey(dataUnit)).Select(p => p.DataType);
             
-            return messageDataType.Any() ? messageDataType.First() : LoggingFunctionEnum.UNDEF;
+            return messageDataType.Any() ? messageDataType.First() : LoggingFunctionEnum.Unknown;
         }
 
 

@@ -10,11 +10,6 @@ namespace Valmebex.SLI
 	/// </summary>
 	public class SLILoggerConfig : DalleRex.CommonData.LoggerConfig
 	{
-		/// <summary>
-		/// Written to and read from the SLI section as the "SiteID" attribute; an absent attribute
-		/// loads as an empty string.
-		/// </summary>
-		public string	SiteID = "";
 		public SLILoggerConfig()
 		{
 			
@@ -33,6 +28,14 @@ namespace Valmebex.SLI
 		}
 
 		#region Abstract Method Overrides
+		/// <summary>
+		/// Channels of an SLI config are SLIChannelConfig objects.
+		/// </summary>
+		public override Type GetChannelConfigType()
+		{
+			return typeof(SLIChannelConfig);
+		}
+
 		/// <summary>
 		/// Names the custom XML section this config reads and writes.
 		/// </summary>

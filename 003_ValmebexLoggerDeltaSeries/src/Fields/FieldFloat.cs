@@ -1,0 +1,14 @@
+namespace Valmebex.Logger.DeltaSeries.Fields
+{
+    public class FieldFloat : Field<float>
+    {
+        public FieldFloat()
+        {
+        }
+
+        public FieldFloat(float value)
+            : base(value)
+        {
+        }
+    }
+}
