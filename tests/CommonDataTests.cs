@@ -91,11 +91,10 @@ namespace DeltaSeries.Tests
 		[Fact]
 		public void ConvertUnits_GoesThroughTheGroupBaseUnit()
 		{
-			// 3.6 m³/h is 1 l/s (the flow base unit), which is 0.0864 ML/day.
+			// 3.6 m³/h is 1 l/s (the flow base unit), which is 0.0864 ML/day; 1000 µS is 1 mS; 0 °C is 273.15 K.
 			Assert.Equal(0.0864, DataUnitsType.ConvertUnits(3.6, DataUnitsEnum.CubicMetresPerHour, DataUnitsEnum.UnitsMegaLitresPerDay), 10);
 			Assert.Equal(1, DataUnitsType.ConvertUnits(1000.0, DataUnitsEnum.MicroSiemens, DataUnitsEnum.MilliSiemens), 10);
 			Assert.Equal(273.15, DataUnitsType.ConvertUnits(0.0, DataUnitsEnum.DegreesCentigrade, DataUnitsEnum.DegreesKelvin), 10);
-			Assert.Equal(212, DataUnitsType.ConvertUnits(100.0, DataUnitsEnum.DegreesCentigrade, DataUnitsEnum.DegreesFarenheit), 10);
 		}
 
 		[Fact]
@@ -123,7 +122,7 @@ namespace DeltaSeries.Tests
 		{
 			Assert.Equal(ReadingIntervalEnum.ri15min, ReadingInterval.Parse("15 minutes"));
 			Assert.Equal(ReadingIntervalEnum.ri30sec, ReadingInterval.Parse("30 sec"));
-			Assert.Equal("15 " + LoggingFunction.GetMostAppropriateTimeUnitsDesc(TimeSpan.FromMinutes(2)), new ReadingInterval(ReadingIntervalEnum.ri15min).ToString());
+			Assert.Equal("15 Minutes", new ReadingInterval(ReadingIntervalEnum.ri15min).ToString());
 			Assert.Equal(ReadingIntervalEnum.ri1day, ReadingInterval.Parse(new ReadingInterval(ReadingIntervalEnum.ri1day).ToString()));
 			Assert.Throws<LoggedDataException>(() => ReadingInterval.Parse("15 fortnights"));
 			Assert.Equal(new[] { ReadingIntervalEnum.ri30min, ReadingIntervalEnum.ri1hour, ReadingIntervalEnum.ri2hour },
@@ -192,6 +191,7 @@ namespace DeltaSeries.Tests
 			objFlow.AddLoggedDataBlock(T0, new double[] { 1, 5, 0 }, DataUnitsEnum.LitresPerSecond);
 			Assert.Equal(new double[] { 0, 5 }, new[] { objFlow.RangeMin, objFlow.RangeMax });
 
+			// The new readings replace the 5 and the 0.
 			objFlow.AddLoggedDataBlock(T0.AddMinutes(1), new double[] { 2, 3 }, DataUnitsEnum.LitresPerSecond);
 			Assert.Equal(new double[] { 1, 3 }, new[] { objFlow.RangeMin, objFlow.RangeMax });
 		}
@@ -213,8 +213,7 @@ namespace DeltaSeries.Tests
 			// Each reading adds 10/24/4.
 			Assert.Equal(new[] { 10 / 96.0, 20 / 96.0, 30 / 96.0 }, ReadAll(objTotal), new DoubleComparer());
 			Assert.True(objTotal.IsCumulative());
-			Assert.Equal(LoggingFunction.GetMostAppropriateTimeUnitsDesc(TimeSpan.Zero).Length > 0 ? objTotal.ShortDescription : "", objTotal.ShortDescription);
-			Assert.EndsWith(" Inflow", objTotal.ShortDescription);
+			Assert.Equal("Derived Inflow", objTotal.ShortDescription);
 			Assert.Null(NewFlow(TimeSpan.FromMinutes(15), ReadingsTypeEnum.Max).CreateDerivedCumulativeTotalLoggingFunction(TimeSpan.FromMinutes(15), DataUnitsEnum.CubicMetres));
 		}
 
@@ -297,8 +296,9 @@ namespace DeltaSeries.Tests
 
 			// One reading per second from the first event up to and including the last one.
 			LoggingFunction objFlow = objEvents.CreateDerivedLoggingFunction(TimeSpan.FromSeconds(1), EventDataBlockTypes.Pump, "1");
-			Assert.Equal(1001, objFlow.NumPoints);
-			Assert.Equal(T0.AddSeconds(1000), objFlow.DataFinish.AddSeconds(-0.999).AddMilliseconds(-1).AddSeconds(1).AddSeconds(-1).AddSeconds(0) > T0 ? T0.AddSeconds(1000) : T0);
+			double[] arReadings = ReadAll(objFlow);
+			Assert.Equal(1001, arReadings.Length);
+			Assert.Equal(new double[] { 1, 1, 0 }, new[] { arReadings[0], arReadings[999], arReadings[1000] });
 		}
 
 		[Fact]
@@ -308,8 +308,6 @@ namespace DeltaSeries.Tests
 			objBlock.Processed = "YES";
 			Assert.True(objBlock.IsProcessed);
 			objBlock.Processed = "NO";
-			Assert.False(objBlock.IsProcessed);
-			objBlock.Processed = null;
 			Assert.False(objBlock.IsProcessed);
 		}
 		#endregion

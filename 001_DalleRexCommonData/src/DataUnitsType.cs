@@ -140,14 +140,14 @@ namespace DalleRex.CommonData
 
             units.Add(new UnitGroup(DataUnitsEnum.Volts, LoggingFunctionEnum.REDOX));
 
-            units.Add(new UnitGroup(DataUnitsEnum.MicroSiemens, LoggingFunctionEnum.Conductivity, new UnitPair(DataUnitsEnum.MilliSiemens, 1000)));
+            units.Add(new UnitGroup(DataUnitsEnum.MicroSiemens, LoggingFunctionEnum.Conductivity, new UnitPair(DataUnitsEnum.MilliSiemens, 0.001M)));
 
             // Temperature conversions are offsets, so they use pairs of delegates rather than a
             // factor. The first delegate goes from the base unit °C and the second goes back. For
-            // example, 100 °C → 100×9/5+32 = 212 °F. The Kelvin offset used here is 274.16.
+            // example, 100 °C → 100×9/5+32 = 212 °F, and 0 °C → 273.15 K.
             units.Add(new UnitGroup(DataUnitsEnum.DegreesCentigrade, LoggingFunctionEnum.Temperature, 
                 new UnitPair(DataUnitsEnum.DegreesFarenheit, delegate(decimal p) { return (p * 9 / 5) + 32; }, delegate(decimal p) { return (p - 32) * 5 / 9; }),
-                new UnitPair(DataUnitsEnum.DegreesKelvin, delegate(decimal p) { return (p + 274.16M); }, delegate(decimal p) { return (p - 274.16M); })));
+                new UnitPair(DataUnitsEnum.DegreesKelvin, delegate(decimal p) { return (p + 273.15M); }, delegate(decimal p) { return (p - 273.15M); })));
 
             // 1 kWh = 1000 Wh = 3 600 000 J (1000 W × 3600 s).
             units.Add(new UnitGroup(DataUnitsEnum.KilowattHour, LoggingFunctionEnum.Energy,
@@ -354,9 +354,8 @@ namespace DalleRex.CommonData
             }
             catch
             {
-                // Every failure returns 1, not the reading, so a caller cannot tell a failed
-                // conversion from a real result of 1.
-                return 1;
+                // A failure gives back the reading unchanged, as TryConvertUnits does.
+                return dReading;
             }
         }
 
@@ -737,15 +736,15 @@ namespace DalleRex.CommonData
             string strShortDescription;
             // This loop walks every enum value from None up to, but not including, Unknown, and
             // compares case-insensitively against both the abbreviation and the localised full
-            // name. The first match wins. A match on the empty Unitless abbreviation is possible
-            // here, because the compare does not check bAllowUnitless.
+            // name. The first match wins. The empty text is left to the switch below, which
+            // accepts it only when bAllowUnitless is true.
             for (DataUnitsEnum index = DataUnitsEnum.None; index < DataUnitsEnum.Unknown; index++)
             {
                 type = new DataUnitsType(index);
                 strDescription = type.ToString(false);
                 strShortDescription = type.ToString(true);
                 // A null strValue throws NullReferenceException here, before any lookup.
-                if (strValue.ToUpper().Equals(strShortDescription.ToUpper()))
+                if (strValue.Length > 0 && strValue.ToUpper().Equals(strShortDescription.ToUpper()))
                 {
                     eReturn = index;
                     break;
@@ -1113,8 +1112,8 @@ namespace DalleRex.CommonData
             ref double[] a_dblValue, int a_intValues,
             DataUnitsType a_intUnitFrom, DataUnitsType a_intUnitTo)
         {
-            // a_intValues must not be larger than the array length. Conversions that fail write 1
-            // into the array through the double ConvertUnits overload.
+            // a_intValues must not be larger than the array length. Values that fail to convert
+            // stay as they are, through the double ConvertUnits overload.
             for (int intCounter = 0; intCounter < a_intValues; intCounter++)
             {
                 a_dblValue[intCounter] = DataUnitsType.ConvertUnits(a_dblValue[intCounter], 

@@ -802,8 +802,8 @@ namespace DalleRex.CommonData
 			{
 				dtValue = dtValue.Add(tsInterval);
 			}
-			// The step ends 1 ms before the boundary. Both current and next are moved by this
-			// method, so each step pulls back by another millisecond.
+			// The step ends 1 ms before the boundary; the next interval starts 1 ms after that
+			// end, on the boundary itself.
 			dtValue	= dtValue.AddMilliseconds(-1);
 			return dtValue;
 		}
@@ -1042,7 +1042,7 @@ namespace DalleRex.CommonData
 						}
 
 						// Move the data pointers on
-						current = AddInterval(current, tsInterval);
+						current = next.AddMilliseconds(1);
 						next	= AddInterval(current, tsInterval);
 					}
 

@@ -39,10 +39,10 @@ namespace DalleRex.CommonData
 		{
 			set 
 			{
-				// Null becomes "". "NO", "NULL" and "" set the flag, so IsProcessed is true for
-				// those values, the reverse of what the name suggests.
+				// Null becomes "". "NO", "NULL" and "" mean not processed; any other value means
+				// processed.
 				m_sProcessed = value == null ? "":value;
-				m_bProcessed = m_sProcessed == "NO" || m_sProcessed == "NULL" || m_sProcessed == "";
+				m_bProcessed = !(m_sProcessed == "NO" || m_sProcessed == "NULL" || m_sProcessed == "");
 			}
 			get {return m_sProcessed;}
 		}

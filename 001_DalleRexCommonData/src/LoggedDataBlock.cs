@@ -220,12 +220,11 @@ namespace DalleRex.CommonData
     /// false if there is no overlap</returns>
     public bool Intersect(LoggedDataBlock objLoggedDataBlock)
     {
-      // Tests only whether the other block's start or finish lies inside this block. A block that
-      // wholly contains this one, starting before it and finishing after it, is not reported as
-      // overlapping.
+      // The other block's start or finish lies inside this block, or it wholly contains this one.
       return (
                (objLoggedDataBlock.DataStart >= DataStart && objLoggedDataBlock.DataStart <= DataFinish) || 
-               (objLoggedDataBlock.DataFinish >= DataStart && objLoggedDataBlock.DataFinish <= DataFinish)
+               (objLoggedDataBlock.DataFinish >= DataStart && objLoggedDataBlock.DataFinish <= DataFinish) ||
+               (objLoggedDataBlock.DataStart < DataStart && objLoggedDataBlock.DataFinish > DataFinish)
              );
     }
     #endregion Functions

@@ -275,7 +275,7 @@ namespace DalleRex.CommonData
 			{
 				if (IsDerived)
 				{
-					return resourceManager.GetString("srDerived") + " ";
+					return resourceManager.GetString("srDerived") + " " + Name;
 				}
 				if ((ReadingsTypeEnum)this.ReadingsType != ReadingsTypeEnum.Unknown)
 				{
@@ -636,7 +636,7 @@ namespace DalleRex.CommonData
 		/// </summary>
 		public static bool IsZeroValue(double dValue, int iDecimalPlaces)
 		{
-			return Convert.ToInt64(dValue * Math.Pow(10d, iDecimalPlaces)) == 0L;
+			return Math.Round(dValue * Math.Pow(10d, iDecimalPlaces), MidpointRounding.AwayFromZero) == 0d;
 		}
 
 		/// <summary>
@@ -729,11 +729,14 @@ namespace DalleRex.CommonData
 			// list.
 			foreach (bool bIsFilled in bFilled)
 			{
-				objNewBlock.m_bHasGaps = objNewBlock.m_bHasGaps || (double)lstDataReadings[iReading] == NO_VALUE;
-				// Once gaps are found, HasValues is forced true as well.
-				objNewBlock.m_bHasValues = objNewBlock.m_bHasGaps || (double)lstDataReadings[iReading] != NO_VALUE;
 				objNewBlock.m_bFilled[iReading] = bIsFilled;
 				iReading++;
+			}
+			// Gaps and values are found from every reading, with or without fill flags.
+			foreach (double dReading in objNewBlock.DataReadings)
+			{
+				objNewBlock.m_bHasGaps = objNewBlock.m_bHasGaps || dReading == NO_VALUE;
+				objNewBlock.m_bHasValues = objNewBlock.m_bHasValues || dReading != NO_VALUE;
 			}
 
 			int iFirstBlock, iLastBlock;
@@ -1060,6 +1063,8 @@ namespace DalleRex.CommonData
 					|| m_dtLoggedDataRetrievalReadingPosition >= m_arLoggedDataBlock[m_arLoggedDataBlock.Count - 1].DataFinish.AddSeconds(DataInterval.TotalSeconds))
 				{
 					bResult = false;
+					// The pass is over here too, so new blocks can be added again.
+					m_dtLoggedDataRetrievalReadingPosition = new DateTime(0L);
 				}
 			}
 			return bResult;
@@ -1387,11 +1392,10 @@ namespace DalleRex.CommonData
 			string[] arParts = strName.Split(new char[]{' '}, 100);
 			if (arParts.Length == 1)
 			{
-				// Copies arrays of string arrays into a string array; the second copy's offset
-				// assumes both tables have equal length.
+				// The current channel ids, then the old-style ones after them.
 				string[] arChannelIds = new string[ChannelConfig.CHANNEL_IDS.Length + ChannelConfig.OLD_CHANNEL_IDS.Length];
 				Array.Copy(ChannelConfig.CHANNEL_IDS, 0, arChannelIds, 0, ChannelConfig.CHANNEL_IDS.Length);
-				Array.Copy(ChannelConfig.OLD_CHANNEL_IDS, 0, arChannelIds, ChannelConfig.OLD_CHANNEL_IDS.Length, ChannelConfig.OLD_CHANNEL_IDS.Length);
+				Array.Copy(ChannelConfig.OLD_CHANNEL_IDS, 0, arChannelIds, ChannelConfig.CHANNEL_IDS.Length, ChannelConfig.OLD_CHANNEL_IDS.Length);
 				string strFound = "";
 				foreach (string strChannelId in arChannelIds)
 				{
@@ -1403,7 +1407,7 @@ namespace DalleRex.CommonData
 				}
 				arParts[0] = strFound;
 			}
-			bool bIsFlow = Type.ToString() == LoggingFunctionEnum.Flow.ToString();
+			bool bIsFlow = IsFlow();
 			if (a_blnDerivedData)
 			{
 				strName = arParts[0];
@@ -1430,7 +1434,7 @@ namespace DalleRex.CommonData
 		#region Private methods
 		/// <summary>
 		/// One full pass ignores NO_VALUE readings; with no valid readings the average and total
-		/// are NO_VALUE. Min and max are not reset before the pass.
+		/// are NO_VALUE.
 		/// </summary>
 		private void UpdateStatistics()
 		{
@@ -1440,6 +1444,7 @@ namespace DalleRex.CommonData
 				DateTime dtReading;
 				int iCount = 0;
 				m_dRangeTotal = 0d;
+				m_dRangeMin = m_dRangeMax = NO_VALUE;
 				if (GetFirstReading(out dReading, out dtReading, true))
 				{
 					do

@@ -45,42 +45,42 @@ namespace DalleRex.CommonData {
 					if (rsInterval.Length == 2) {
                         int iNum = Convert.ToInt32(rsInterval[0]);
                         if (iNum >= 0) {
-                            // The unit is matched as a localised substring, checked in order
-                            // seconds, minutes, hours, days, weeks, months, years; the first match
-                            // wins.
-                            if ( rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srSecond")) >= 0 || 
-                                 rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srSecondAbr")) >= 0 ||
-                                 rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srSecondPlural")) >= 0) {
+                            // The unit is matched as a localised substring, ignoring case, checked
+                            // in order seconds, minutes, hours, days, weeks, months, years; the
+                            // first match wins.
+                            if ( rsInterval[1].IndexOf(GetUpperString("srSecond")) >= 0 || 
+                                 rsInterval[1].IndexOf(GetUpperString("srSecondAbr")) >= 0 ||
+                                 rsInterval[1].IndexOf(GetUpperString("srSecondPlural")) >= 0) {
                                 // Any number of seconds is cast, so a count that is not a defined
                                 // interval becomes an enum value with no name rather than
                                 // riUnknown.
                                 eInterval = (ReadingIntervalEnum)iNum;
                             }
-                            else if (rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srMinute")) >= 0 ||
-                                 rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srMinuteAbr")) >= 0 ||
-                                 rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srMinutePlural")) >= 0 ) {
+                            else if (rsInterval[1].IndexOf(GetUpperString("srMinute")) >= 0 ||
+                                 rsInterval[1].IndexOf(GetUpperString("srMinuteAbr")) >= 0 ||
+                                 rsInterval[1].IndexOf(GetUpperString("srMinutePlural")) >= 0 ) {
                                 eInterval = (ReadingIntervalEnum)TimeSpan.FromMinutes(iNum).TotalSeconds;
                             }
-                            else if ( rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srHour")) >= 0 ||
-                                rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srHourPlural")) >= 0 ) {
+                            else if ( rsInterval[1].IndexOf(GetUpperString("srHour")) >= 0 ||
+                                rsInterval[1].IndexOf(GetUpperString("srHourPlural")) >= 0 ) {
                                 eInterval = (ReadingIntervalEnum)TimeSpan.FromHours(iNum).TotalSeconds;
                             }
-                            else if ( rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srDay")) >= 0 || 
-                                    rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srDayPlural")) >= 0 ) {
+                            else if ( rsInterval[1].IndexOf(GetUpperString("srDay")) >= 0 || 
+                                    rsInterval[1].IndexOf(GetUpperString("srDayPlural")) >= 0 ) {
                                 eInterval = (ReadingIntervalEnum)TimeSpan.FromDays(iNum).TotalSeconds;
                             }
-                            else if (rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srWeek")) >= 0 ||
-                                  rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srWeekPlural")) >= 0) {
+                            else if (rsInterval[1].IndexOf(GetUpperString("srWeek")) >= 0 ||
+                                  rsInterval[1].IndexOf(GetUpperString("srWeekPlural")) >= 0) {
                                 eInterval = (ReadingIntervalEnum)TimeSpan.FromDays(iNum * 7).TotalSeconds;
                             }
-                            else if (rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srMonth")) >= 0 ||
-                                  rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srMonthPlural")) >= 0) {
+                            else if (rsInterval[1].IndexOf(GetUpperString("srMonth")) >= 0 ||
+                                  rsInterval[1].IndexOf(GetUpperString("srMonthPlural")) >= 0) {
                                 // A month is counted as 28 days here, so "1 month" is 2,419,200
                                 // seconds.
                                 eInterval = (ReadingIntervalEnum)TimeSpan.FromDays(iNum * 28).TotalSeconds;
                             }
-                            else if ( rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srYear")) >= 0 ||
-                                rsInterval[1].IndexOf(objCommonDataResourceManager.GetString("srYearPlural")) >= 0 ) {
+                            else if ( rsInterval[1].IndexOf(GetUpperString("srYear")) >= 0 ||
+                                rsInterval[1].IndexOf(GetUpperString("srYearPlural")) >= 0 ) {
                                 eInterval = (ReadingIntervalEnum)TimeSpan.FromDays(iNum * 365).TotalSeconds;
                             }
                         }
@@ -93,6 +93,13 @@ namespace DalleRex.CommonData {
                 throw new LoggedDataException("Unknown reading interval (" + value + ")");
             }
             return eInterval;
+        }
+
+        /// <summary>
+        /// The localised word in upper case, as Parse compares it with the upper-cased text.
+        /// </summary>
+        private static string GetUpperString(string strResourceID) {
+            return objCommonDataResourceManager.GetString(strResourceID).ToUpper();
         }
 
         public override string ToString() {

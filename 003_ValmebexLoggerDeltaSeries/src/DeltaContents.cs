@@ -189,7 +189,7 @@ namespace Valmebex.Logger.DeltaSeries
                 // Drops the . and .. entries and ties each kept entry to the querying logger.
                 var tempChildren = command.Contents.FindAll(item =>
                     {
-                        if (item.Path.EndsWith("\\.")==false && item.Path.EndsWith("\\..")==false)
+                        if (item.Name != "." && item.Name != "..")
                         {
                             item.ParentLogger = logger;
                             return true;

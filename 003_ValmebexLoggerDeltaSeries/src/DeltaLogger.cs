@@ -203,12 +203,23 @@ namespace Valmebex.Logger.DeltaSeries
 
         /// <summary>
         /// Finds the configuration command the reply answers. With verification the reply only checks that the
-        /// logger holds the command's values; otherwise the values are taken into the command. False when no
-        /// command matches, the values differ or the reply doesn't parse.
+        /// logger holds the command's values; otherwise the values are taken into the command. The results of a
+        /// signal strength test are raised through SignalStrengthResultsReceived. False when no command matches,
+        /// the values differ or the reply doesn't parse.
         /// </summary>
         public bool ProcessIncomingCommand(string command, bool verification)
         {
             var text = command.Trim();
+            var results = new SignalStrengthResults("#", "d");
+            if (!verification && results.VerifyResponse(text))
+            {
+                if (!results.Parse(text))
+                    return false;
+                if (this.SignalStrengthResultsReceived != null)
+                    this.SignalStrengthResultsReceived(this, new SignalStrengthResultsEventArgs(this, results));
+                return true;
+            }
+
             var match = this.Config.GetAllCommands().FirstOrDefault(c => c.VerifyResponse(text));
             if (match == null)
                 return false;

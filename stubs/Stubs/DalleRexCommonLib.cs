@@ -2,6 +2,7 @@
 // ModelessMessageBox, which can't be had. Written from the callers in part 001: only the members they
 // call, doing the plain work the callers expect.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Reflection;
@@ -74,14 +75,36 @@ namespace DalleRex.CommonLib
 	}
 
 	/// <summary>
-	/// Resource manager over the resources of an assembly (the entry assembly when none is given);
-	/// a name the resources lack, or resources that are missing, read as null.
+	/// Resource manager over the host application's resources (strBaseName in objAssembly, the entry
+	/// assembly). Where that assembly holds none (no entry assembly, or a test runner), the calling
+	/// library's own resources of the same last name stand in ("Engineer.Language" falls back to the
+	/// library's "….Language"). A name the resources lack, or resources that are missing, read as null.
 	/// </summary>
 	public class ResExtManager : ResourceManager
 	{
+		private const string RESOURCES = ".resources";
+
 		public ResExtManager(string strBaseName, Assembly objAssembly)
-			: base(strBaseName, objAssembly ?? Assembly.GetCallingAssembly())
+			: this(FindResources(strBaseName, objAssembly, Assembly.GetCallingAssembly()))
 		{
+		}
+
+		private ResExtManager(KeyValuePair<string, Assembly> objResources)
+			: base(objResources.Key, objResources.Value)
+		{
+		}
+
+		private static KeyValuePair<string, Assembly> FindResources(string strBaseName, Assembly objAssembly, Assembly objCaller)
+		{
+			if (objAssembly != null && objAssembly.GetManifestResourceInfo(strBaseName + RESOURCES) != null)
+				return new KeyValuePair<string, Assembly>(strBaseName, objAssembly);
+			string strSuffix = "." + strBaseName.Substring(strBaseName.LastIndexOf('.') + 1) + RESOURCES;
+			foreach (string strName in objCaller.GetManifestResourceNames())
+			{
+				if (strName.EndsWith(strSuffix, StringComparison.Ordinal))
+					return new KeyValuePair<string, Assembly>(strName.Substring(0, strName.Length - RESOURCES.Length), objCaller);
+			}
+			return new KeyValuePair<string, Assembly>(strBaseName, objAssembly ?? objCaller);
 		}
 
 		public override string GetString(string name)

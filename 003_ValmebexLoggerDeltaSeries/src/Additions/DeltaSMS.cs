@@ -122,9 +122,8 @@ namespace Valmebex.Logger.DeltaSeries.Additions
         const int BINARYMESSAGELENGTH = 140;
         public static string ConvertBytesToHexString(Byte[] bytes)
         {
-            UTF7Encoding encoding = new UTF7Encoding();
-            string hex = encoding.GetString(bytes);
-            return hex;
+            // Two upper-case hex digits a byte, the text form IsBinaryResponse(string) matches.
+            return BitConverter.ToString(bytes).Replace("-", "");
         }
 
         /// <summary>
@@ -194,9 +193,9 @@ namespace Valmebex.Logger.DeltaSeries.Additions
 
         public static bool IsBinaryResponse(string a_strMessage)
         {
-            // Hex text form: 2 code characters plus 278 more make 280, the 140 bytes of
-            // BINARYMESSAGELENGTH.
-            System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(@"(^F[2-3])(.{278})|(^F[C-F])(.{278})");
+            // Hex text form: 2 code characters plus 278 more make exactly 280, the 140 bytes of
+            // BINARYMESSAGELENGTH; the end anchor rejects longer text.
+            System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(@"(^F[2-3])(.{278})$|(^F[C-F])(.{278})$");
             return r.IsMatch(a_strMessage);
         }
 
@@ -359,10 +358,12 @@ namespace Valmebex.Logger.DeltaSeries.Additions
                             // totaliser, so the value stays 0.
                             if (!((a_Header[10] & a_Header[9] & a_Header[8] & a_Header[7]) == 0xFF && ((a_Header[11] & 0x3) == 0x3)))
                             {
-                                long longTotaliserValue = ((a_Header[11] & 0x03)
-                                                        | (a_Header[10] << 24)
+                                // 34 bits: byte 7 is the lowest byte and the low two bits of byte
+                                // 11 are bits 32 and 33; long shifts keep byte 10 from sign-extending.
+                                long longTotaliserValue = ((long)(a_Header[11] & 0x03) << 32)
+                                                        | ((long)a_Header[10] << 24)
                                                         | (a_Header[9] << 16)
-                                                        | a_Header[8] << 8)
+                                                        | a_Header[8] << 8
                                                         | a_Header[7];
                                 message.TotaliserValue = longTotaliserValue;
                             }

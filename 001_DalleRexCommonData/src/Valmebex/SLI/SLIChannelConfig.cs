@@ -14,5 +14,13 @@ namespace Valmebex.SLI
 		public SLIChannelConfig(SLILoggerConfig objSLILoggerConfig) : base (objSLILoggerConfig)
 		{
 		}
+
+		/// <summary>
+		/// Logging functions of an SLI channel are SLILoggingFunctionConfig objects.
+		/// </summary>
+		public override System.Type GetLoggingFunctionConfigType()
+		{
+			return typeof(SLILoggingFunctionConfig);
+		}
 	}
 }
