@@ -4,6 +4,9 @@ using System.IO;
 using DalleRex.CommonData;
 using Xunit;
 
+// The tests share the settings file of the ConfigFile stand-in and Mono's WinForms: run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DeltaSeries.Tests
 {
 	/// <summary>
