@@ -99,6 +99,9 @@ namespace Valmebex.Logger.DeltaSeries
             
             // Clone!
             alarmClone.AlarmFunction.Parse(this.AlarmFunction.ToString(CommandFormat.Receive));
+            alarmClone.AlarmDescriptions.Parse(this.AlarmDescriptions.ToString(CommandFormat.Receive));
+            alarmClone.ThresholdOnly = this.ThresholdOnly;
+            alarmClone.ExtendedEventLoggingEnabled = this.ExtendedEventLoggingEnabled;
             for (int i = 0; i < 4; i++)
             {
                 alarmClone.AlarmProfiles[i].Parse(this.AlarmProfiles[i].ToString(CommandFormat.Receive));

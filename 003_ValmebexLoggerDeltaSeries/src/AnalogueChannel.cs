@@ -25,7 +25,14 @@ namespace Valmebex.Logger.DeltaSeries
         #endregion
 
         #region Properties
-        public AnalogueChannel ParentChannel { get; set; }
+        /// <summary>
+        /// The base parent, typed; null when it is not an AnalogueChannel.
+        /// </summary>
+        public new AnalogueChannel ParentChannel
+        {
+            get { return base.ParentChannel as AnalogueChannel; }
+            set { base.ParentChannel = value; }
+        }
         /// <summary>
         /// Hides the base property. Reads return null when the base shadow is not an
         /// AnalogueChannel.
@@ -52,10 +59,7 @@ namespace Valmebex.Logger.DeltaSeries
             private set
             {
                 m_AutoCalOffset = value;
-                if (this.PropertyChanged != null)
-                {
-                    this.PropertyChanged(this, new PropertyChangedEventArgs("AutoCalOffset"));
-                }
+                OnPropertyChanged("AutoCalOffset");
             }
         }
 
@@ -198,8 +202,8 @@ namespace Valmebex.Logger.DeltaSeries
                     {
                         // Copies the offset read back by AutoCal into the configuration command.
                         this.AnalogueCommand.AutoCalOffset.Value = command.AutoCalOffset.Value;
-                        logger.ReportErrors(er);
                     }
+                    logger.ReportErrors(er);
                 }, null);
         }
 
@@ -246,7 +250,12 @@ namespace Valmebex.Logger.DeltaSeries
             // The constructor creates new commands and hooks the clone's own handlers. The state
             // below is then copied in.
             AnalogueChannel clone = 
-                new AnalogueChannel(m_fieldanaloguetype, this.ChannelIndex, this.InternalTransducerRating);
+                new AnalogueChannel(new FieldAnalogChannelDescriptor(m_fieldanaloguetype.Value), this.ChannelIndex, this.InternalTransducerRating);
+            clone.CustomName = this.CustomName;
+            clone.ParentChannel = this.ParentChannel;
+            clone.m_AutoCal.Parse(m_AutoCal.ToString());
+            clone.m_ADDFile.CopyFrom(m_ADDFile);
+            clone.m_ADDCommand.Parse(m_ADDCommand.ToString());
 
             // Clone Alarm
             clone.Alarm = (Alarm)this.Alarm.Clone();
@@ -259,18 +268,13 @@ namespace Valmebex.Logger.DeltaSeries
             {
                 // Cloned recursively, so a shadow of a shadow is copied too.
                 clone.ShadowChannel = (AnalogueChannel)this.ShadowChannel.Clone();
+                clone.ShadowChannel.ParentChannel = clone;
             }
+            // Set last, as the parses above each set it from their own command.
+            clone.AutoCalOffset = this.AutoCalOffset;
 
             return clone;
         }
-        #endregion
-
-        #region Overloads
-        /// <summary>
-        /// The <see cref="PropertyChangedEventHandler"/> implementation.
-        /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged;
-
         #endregion
 
         #region ACDCChannel Overloads

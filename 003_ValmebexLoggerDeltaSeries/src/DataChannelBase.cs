@@ -61,10 +61,9 @@ namespace Valmebex.Logger.DeltaSeries
         /// <param name="readingType">The readings type this data is reading</param>
         public DataChannelBase(string name, ChannelIndex index, ReadingsTypeEnum readingType)
         {
-            // The readingType argument is not stored here; derived classes that need it assign
-            // ReadingType themselves.
             this.Name = name;
             this.Index = index;
+            this.ReadingType = readingType;
         }
 
         /// <summary>

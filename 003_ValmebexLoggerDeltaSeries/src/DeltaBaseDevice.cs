@@ -98,9 +98,10 @@ namespace Valmebex.Logger.DeltaSeries
         public bool CheckFileExists(string directory, string fileName)
         {
             // Lists the parent of the given directory and compares names exactly; any failed
-            // listing reports false.
+            // listing reports false. The card's backslashes are split as '/', a separator on every
+            // platform.
             var command = new ListDirectory("#", "d");
-            command.Path.Value = Path.GetDirectoryName(directory);
+            command.Path.Value = (Path.GetDirectoryName(directory.Replace('\\', '/')) ?? string.Empty).Replace('/', '\\');
             var result = SendCommand(command);
             if (result.Success) {
                 foreach (var file in command.Contents) {
@@ -121,12 +122,12 @@ namespace Valmebex.Logger.DeltaSeries
             var response = SendCommand(command, CommandFormat.FileContent);
             var buff = new StringBuilder();
             foreach (var line in command.Lines) {
-                // AppendLine rejoins lines with the platform newline, which may differ from the
-                // bytes on the device.
-                buff.AppendLine(line);
+                // Rejoined with the device's CRLF, whatever the platform newline.
+                buff.Append(line).Append("\r\n");
             }
             fileContent = USBDevice.Encoding.GetBytes(buff.ToString());
-            return response.Success;
+            // An error reply, such as for a missing file, is a failed read.
+            return response.Success && !(response.Result is LoggerErrorReport);
         }
 
         public IFileTransferTask WriteFileAsync(FileBase fileCommand) {
@@ -220,7 +221,7 @@ namespace Valmebex.Logger.DeltaSeries
         /// blocks.
         /// </summary>
         internal static bool WriteFile(Stream stream, string filePath, FileTransferTask task, USBDevice device) {
-            if (device.IsConnected) {
+            if (device != null && device.IsConnected) {
                 var command = new FileWrite("#", "d", filePath);
                 device.SendAsync(command.ToString(), true);
 
@@ -237,12 +238,13 @@ namespace Valmebex.Logger.DeltaSeries
                         break;
                     }
 
-                    // A short final read leaves stale zero bytes in the buffer, and the full 32
-                    // bytes are still written.
+                    // A short final read writes only the bytes read.
                     var buff = new byte[32];
                     long written = 0;
                     int read = 0;
                     read = reader.Read(buff, 0, buff.Length);
+                    if (read < buff.Length)
+                        Array.Resize(ref buff, read);
 
                     var lastBlock = false;
                     // Detected before the write so the prompt wait follows the last block.
@@ -257,8 +259,7 @@ namespace Valmebex.Logger.DeltaSeries
                         }
                     }
                     catch (AccessViolationException) {
-                        // Leaves the status unchanged, so an Ongoing task is later reported as
-                        // Successful.
+                        task.Status = TaskState.Failure;
                         break;
                     }
                     // Counts bytes read, not bytes the pipe reported written.
@@ -295,9 +296,8 @@ namespace Valmebex.Logger.DeltaSeries
             }
             else
             {
-                // With no device connected nothing is sent, yet the transfer is reported
-                // successful.
-                task.Status = TaskState.Successful;
+                // With no device connected nothing is sent, so the transfer fails.
+                task.Status = TaskState.Failure;
             }
             return task.Status == TaskState.Successful;
         }

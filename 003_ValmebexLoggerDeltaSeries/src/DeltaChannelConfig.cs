@@ -136,7 +136,7 @@ namespace Valmebex.Logger.DeltaSeries
                     // TryGetElement matches at any depth and takes the first match in document
                     // order. Save writes the channel's own Alarm before any ShadowChannel, so the
                     // first match found here is this channel's alarm.
-                    LoadAlarm(objChannelConfigElement["Alarm"], m_channel.Alarm);
+                    LoadAlarm(elementAlarm, m_channel.Alarm);
                 }
                 // The shadow channel is loaded last so it is attached to the channel object that
                 // was just built, not to the one the Load* methods replaced.
@@ -489,6 +489,9 @@ namespace Valmebex.Logger.DeltaSeries
 
         private void SaveAnalogueChannel(XmlElement objChannelConfigElement)
         {
+            // The channel element carries the AnalogueType too, as LoadAnalogueChannel builds the
+            // channel from it.
+            objChannelConfigElement.SetAttribute("AnalogueType", ((AnalogueChannel)m_channel).AnalogueType.ToString());
             XmlElement elementAnalogueChannel = objChannelConfigElement.AppendChild(XMLDocument.CreateElement("AnalogueChannel")) as XmlElement;
             elementAnalogueChannel.SetAttribute("AnalogueType", ((AnalogueChannel)m_channel).AnalogueType.ToString());
             elementAnalogueChannel.SetAttribute("Enabled", ((AnalogueChannelConfiguration)m_channel.Configuration).Enabled.ToString());

@@ -497,13 +497,13 @@ namespace Valmebex.Logger.DeltaSeries
         /// <param name="outputCount"></param>
         internal void UpdateControlOutputs(int outputCount)
         {
-            // The resize in finally runs even when the version is null and the method returns
-            // early. It also runs when the version string does not parse; the exception still
-            // propagates after the resize.
+            // The resize in finally runs even when the version is null or empty and the method
+            // returns early. It also runs when the version string does not parse; the exception
+            // still propagates after the resize.
             try
             {
                 // find the version of the delta being used to decide if to force display of additional control outputs
-                if (LoggerInformation.ApplicationVersion.Value == null) return;
+                if (string.IsNullOrEmpty(LoggerInformation.ApplicationVersion.Value)) return;
                 var version = new Version(LoggerInformation.ApplicationVersion.Value);
                 // set the number correct if it has been set to 0 (can happen from new connection), and this is the correct version
                 if (outputCount == 0 && version > DeltaLoggerConstants.WASTE_WATER_VERSION)
@@ -516,7 +516,7 @@ namespace Valmebex.Logger.DeltaSeries
                     ControlOutputs.RemoveRange(outputCount, ControlOutputs.Count - outputCount);
                 else if (ControlOutputs.Count < outputCount)
                 {
-                    var index = 1;
+                    var index = ControlOutputs.Count + 1;
                     while (ControlOutputs.Count < outputCount)
                     {
                         ControlOutputs.Add(new ControlOutputConfig(index));
@@ -1079,7 +1079,7 @@ namespace Valmebex.Logger.DeltaSeries
             for (var i = 0; i < tempList.Count; i++)
             {
                 var temp = tempList[i];
-                if (temp == "")
+                if (temp as string == "")
                 {
                     tempList[i] = " ";
                 }
@@ -1113,7 +1113,6 @@ namespace Valmebex.Logger.DeltaSeries
             var noDays = true;
             bool addedDay = false;
             var localisedDayOfWeek = new StringBuilder();
-            var a = new DateTime();
             for (var i = 1; i < 8; i++)
             {
                 // Index 7 wraps to 0 so that flag 0 is read last, and the break below ends the
@@ -1124,7 +1123,7 @@ namespace Valmebex.Logger.DeltaSeries
                 {
                     if (addedDay)
                         localisedDayOfWeek.Append(", ");
-                    localisedDayOfWeek.Append(a.AddDays(i).DayOfWeek.ToLocalisedString(ReportingResources.ResourceManager, String.Empty));
+                    localisedDayOfWeek.Append(((DayOfWeek)i).ToLocalisedString(ReportingResources.ResourceManager, String.Empty));
                     addedDay = true;
                     noDays = false;
                 }
@@ -1198,7 +1197,6 @@ namespace Valmebex.Logger.DeltaSeries
             base.LoadXMLLoggerConfigSection(objLoggerConfigNode);
             if (objLoggerConfigNode.Name == LoggerFamily)
             {
-                base.LoadXMLLoggerConfigSection(objLoggerConfigNode);
 
                 Name.SiteName.Parse(SiteName);
                 LoggerInformation.SerialNumber.Parse(SerialNumber);
@@ -1465,16 +1463,18 @@ namespace Valmebex.Logger.DeltaSeries
             try
             {                
                 var navigator = controlOutputsElement.CreateNavigator();
+                // Names are matched by local name, as a loaded site file puts every element in
+                // the namespace its root declares.
                 foreach (var item in ControlOutputs)
                 {
                     var commands = new[]{ new {
-                                            Path = string.Format("//OutputGroup[@Index='{0}']/RegularOutput", item.Index), 
+                                            Path = string.Format("//*[local-name()='OutputGroup'][@Index='{0}']/*[local-name()='RegularOutput']", item.Index), 
                                             Command = (DeltaCommand)item.RegularOutput}, 
                                         new {
-                                            Path = string.Format("//OutputGroup[@Index='{0}']/AutomaticOutput", item.Index),
+                                            Path = string.Format("//*[local-name()='OutputGroup'][@Index='{0}']/*[local-name()='AutomaticOutput']", item.Index),
                                             Command = (DeltaCommand)item.AutomaticOutput},
                                         new {
-                                            Path = string.Format("//OutputGroup[@Index='{0}']/OutputSetup", item.Index),
+                                            Path = string.Format("//*[local-name()='OutputGroup'][@Index='{0}']/*[local-name()='OutputSetup']", item.Index),
                                             Command =  (DeltaCommand)item.SetupCommand}
                     };
 

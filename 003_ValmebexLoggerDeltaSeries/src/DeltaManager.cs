@@ -272,6 +272,9 @@ namespace Valmebex.Logger.DeltaSeries
         {
             if (this.m_DeviceObserver != null)
             {
+                // The observer is shared by the process, so a later Start must not find this
+                // handler still attached.
+                this.m_DeviceObserver.ConnectionChanged -= this.m_DeviceObserver_ConnectionChanged;
                 this.m_DeviceObserver.Stop(true);
             }
 

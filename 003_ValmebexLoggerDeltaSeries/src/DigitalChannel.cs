@@ -100,7 +100,14 @@ namespace Valmebex.Logger.DeltaSeries {
 
 	public ConfigureEventChannel ExtendedEventConfigurationB { set; get; }
 
-	public DigitalChannel ParentChannel { set; get; }
+	/// <summary>
+	/// The base parent, typed; null when it is not a DigitalChannel.
+	/// </summary>
+	public new DigitalChannel ParentChannel
+	{
+	    get { return base.ParentChannel as DigitalChannel; }
+	    set { base.ParentChannel = value; }
+	}
 	#endregion
 
 	#region PublicProperties
@@ -321,7 +328,7 @@ namespace Valmebex.Logger.DeltaSeries {
 			Low = AlarmString.overflow.LowStateText
 		    };
 		    break;
-		case DalleRex.CommonData.EventDataBlockTypes.Pump:
+		case DalleRex.CommonData.EventDataBlockTypes.RainGauge:
 		    alarmDescriptions = new
 		    {
 			Name = AlarmString.raingauge.AlarmTypeText,
@@ -329,7 +336,7 @@ namespace Valmebex.Logger.DeltaSeries {
 			Low = AlarmString.raingauge.LowStateText
 		    };
 		    break;
-		case DalleRex.CommonData.EventDataBlockTypes.RainGauge:
+		case DalleRex.CommonData.EventDataBlockTypes.Pump:
 		    alarmDescriptions = new
 		    {
 			Name = AlarmString.pump.AlarmTypeText,
@@ -404,8 +411,6 @@ namespace Valmebex.Logger.DeltaSeries {
 
 	    return Clone;
 	}
-
-	public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
 	public override bool GetIsShadowedChannel()
 	{

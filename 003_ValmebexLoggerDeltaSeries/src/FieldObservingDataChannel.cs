@@ -59,8 +59,6 @@ namespace Valmebex.Logger.DeltaSeries
         protected FieldCollection Fields = new FieldCollection();
 
         public FieldObservingDataChannel(ChannelIndex index, string name, ReadingsTypeEnum readingType, FieldFlag enabledFlag, FieldUnits units, FieldLoggingFunctionEnum dataType, FieldTimeInterval dataInterval, FieldTimeInterval sampleInterval) : base(name, index, readingType) {
-            // The base constructor ignores readingType, so it is stored here.
-            this.ReadingType = readingType;
             // Order matters: the typed field accessors read by index, so reordering these adds
             // changes which field each property returns.
             Fields.Add(units);

@@ -86,7 +86,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         {
             get
             {
-                return CommandPrefix;
+                return base.FilePath.Value;
             }
         }
             

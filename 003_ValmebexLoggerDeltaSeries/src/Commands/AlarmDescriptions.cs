@@ -48,17 +48,15 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 
         public override bool ParseContent(String content)
         {
-            // Empty entries are removed, so a blank description line is dropped and the lines
-            // after it shift up.
-            string[] msgArray = content.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
-            // At least four non-empty lines are needed. The first line is skipped, and lines two
-            // to four fill the three descriptions. With fewer lines, nothing is changed and false
-            // is returned.
-            if (msgArray.Length > 3)
+            // Empty lines are kept, so a blank description keeps its place.
+            string[] msgArray = content.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+            // The three lines GetFileContents writes fill the three descriptions in order. With
+            // fewer lines, nothing is changed and false is returned.
+            if (msgArray.Length > 2)
             {
-                ChannelDescription = msgArray[1];
-                HighStateDescription = msgArray[2];
-                LowStateDescription = msgArray[3];
+                ChannelDescription = msgArray[0];
+                HighStateDescription = msgArray[1];
+                LowStateDescription = msgArray[2];
                 return true;
             }
             else

@@ -54,12 +54,13 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         }
 
         /// <summary>
-        /// The channel's data can go in a compressed SMS message only when the channel is enabled
-        /// and its messaging is on.
+        /// The channel's data can go in a compressed SMS message unless the channel is the shadow
+        /// of another; DeltaConfig also needs it to be the internal transducer. It does not follow
+        /// the enable and messaging switches, since losing the ability resets the message types.
         /// </summary>
         public bool CanSMSMessagesCompress()
         {
-            return Enabled.Value == true && MessagingEnabled.Value == true;
+            return IsShadowChannel.Value != true;
         }
     }
 }

@@ -3,7 +3,8 @@ using Valmebex.Logger.DeltaSeries.Fields;
 namespace Valmebex.Logger.DeltaSeries.Commands
 {
     /// <summary>
-    /// Makes the logger zero an analogue channel; the reply carries the offset it found.
+    /// Makes the logger zero an analogue channel; the reply carries the offset it found. The
+    /// offset is only read, so the command is read only and is sent as the request #ACAL&lt;n&gt;.
     /// <br />
     /// Reply: dACAL&lt;n&gt;=&lt;offset&gt;
     /// </summary>
@@ -21,6 +22,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             : base("ACAL" + channelNumber, "#", "d")
         {
             Fields.Add(new FieldFloat(0));
+            IsReadOnly = true;
         }
     }
 }

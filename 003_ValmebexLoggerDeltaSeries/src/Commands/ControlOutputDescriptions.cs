@@ -49,8 +49,8 @@ namespace Valmebex.Logger.DeltaSeries.Commands
                     m_Desc[i].AcceptChanges();
                 }
             }
-            // Always returns false, even after loading the descriptions.
-            return false;
+            // True once the eight descriptions are loaded.
+            return fields.Length >= 8;
         }
 
         public override byte[] GetFileContents()

@@ -100,13 +100,13 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         }
 
         /// <summary>
-        /// The channel's data can go in a compressed SMS message only when the channel is enabled,
-        /// its messaging is on and a sensor is set.
+        /// The channel's data can go in a compressed SMS message when it is not the shadow of
+        /// another channel and a pulse sensor is set. It does not follow the enable and messaging
+        /// switches, since losing the ability resets the message types.
         /// </summary>
         public bool CanSMSMessagesCompress()
         {
-            return Enabled.Value == true && MessagingEnabled.Value == true
-                && SensorType.DigitalSensorType != DigitalSensorType.Disabled;
+            return IsShadowChannel.Value != true && SensorType.DigitalSensorType != DigitalSensorType.Disabled;
         }
 
         /// <summary>

@@ -50,8 +50,8 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             // Add order must match the property indexes above.
             Fields.Add(new FieldString(string.Empty));
             Fields.Add(new FieldString(string.Empty));
-            // The version stays null until known: DeltaConfig.UpdateControlOutputs skips a null
-            // version but cannot parse an empty one.
+            // The version stays null until known: DeltaConfig.UpdateControlOutputs skips a null or
+            // empty version.
             Fields.Add(new FieldString(null));
             Fields.Add(new FieldString(string.Empty));
             Fields.Add(new FieldFlag(false));

@@ -90,7 +90,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         {
             get 
             { 
-                return CommandPrefix; 
+                return base.FilePath.Value; 
             }
         }
 	}
