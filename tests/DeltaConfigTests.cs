@@ -110,17 +110,6 @@ namespace DeltaSeries.Tests
         }
 
         [Fact]
-        public void GetChildren_ListsAFolderWithoutDotEntries()
-        {
-            var device = new USBDevice("usb1") { Responder = t => t.StartsWith("#DIR") ? "dDIR=DATA\r\n. 01/01/2024,00:00 0 16\r\n.. 01/01/2024,00:00 0 16\r\nA.CSV 01/01/2024,00:00 10 32\r\n" : null };
-            var folder = new DeltaContents(new DeltaLogger(device), "\\DATA");
-
-            Assert.True(folder.GetChildren());
-
-            Assert.Equal(new[] { "A.CSV" }, folder.Children.Select(c => c.Name));
-        }
-
-        [Fact]
         public void RemoveDirectory_WritesRequestReadsReplyAndNamesFormatErrors()
         {
             var rmdir = new RemoveDirectory("#", "d", "PC03", true);

@@ -99,7 +99,7 @@ namespace DeltaSeries.Tests
             var logger = new DeltaLogger(device);
             var errors = new List<EventReport>();
 
-            Assert.True(logger.SendCommand(logger.Config.LoggerInformation));
+            Assert.True(logger.SendCommand(logger.Config.LoggerInformation, errors));
             Assert.Equal("44444", logger.Config.SerialNumber);
             Assert.True(logger.SendCommand(logger.Config.Name, errors, null, CommandFormat.GetFormat));
             Assert.Equal("Reservoir", logger.Config.SiteName);
@@ -137,7 +137,7 @@ namespace DeltaSeries.Tests
                 switch (text)
                 {
                     case @"#DIR,\DATA": return "dDIR=\\DATA\r\nLOG1.CSV 31/12/2024,07:05 1024 0\r\nLOG2.CSV 31/12/2024,08:05 2048 1";
-                    case @"#DIR,\": return "dDIR=\\\r\nDATA 01/01/2024,00:00 0 16\r\nREADME.TXT 01/01/2024,00:00 12 0";
+                    case @"#DIR,\": return "dDIR=\\\r\n. 01/01/2024,00:00 0 16\r\n.. 01/01/2024,00:00 0 16\r\nDATA 01/01/2024,00:00 0 16\r\nREADME.TXT 01/01/2024,00:00 12 0";
                     case @"#FREAD,\DATA\NOTE.TXT": return "dFREAD=\\DATA\\NOTE.TXT\r\n" + USBDevice.Encoding.GetString(content);
                     default: return null;
                 }

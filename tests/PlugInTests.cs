@@ -88,7 +88,8 @@ namespace DeltaSeries.Tests
             using (Form frmHost = new Form())
             {
                 PWStatusBar objStatusBar = AddStatusBar(frmHost);
-                PWStatusBarProgressBar.PWStatusBarProgressBarProperties objProperties = null;
+                // A minimum above zero: Clear goes back to it.
+                PWStatusBarProgressBar.PWStatusBarProgressBarProperties objProperties = new PWStatusBarProgressBar.PWStatusBarProgressBarProperties(10, 100, 10, "");
                 PWStatusBarProgressBar objProgress = new PWStatusBarProgressBar(objStatusBar.Progress, ref objProperties);
                 objProgress.HasAbortButton = true;
                 objProgress.AbortButtonClicked += (s, e) => m_Log.Add("abort");
@@ -110,6 +111,7 @@ namespace DeltaSeries.Tests
 
                 objProgress.Clear();
                 Assert.False(objBar.Visible || btnAbort.Visible);
+                Assert.Equal(10, objProgress.Value);
                 Assert.Equal("", objProgress.Text);
             }
         }
@@ -138,18 +140,6 @@ namespace DeltaSeries.Tests
                     Assert.InRange(iTextRight, 1, objBar.Left - 1);
                 }
             }
-        }
-
-        [Fact]
-        public void StatusBarProgress_ClearWithMinimumAboveZero_ResetsToMinimum()
-        {
-            PWStatusBarProgressBar.PWStatusBarProgressBarProperties objProperties = new PWStatusBarProgressBar.PWStatusBarProgressBarProperties(10, 20, 15, "Busy");
-            PWStatusBarProgressBar objProgress = new PWStatusBarProgressBar(new PWStatusBarPanel(), ref objProperties);
-
-            objProgress.Clear();
-
-            Assert.Equal(10, objProgress.Value);
-            Assert.Equal("", objProgress.Text);
         }
 
         [Fact]

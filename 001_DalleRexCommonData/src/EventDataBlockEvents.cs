@@ -20,11 +20,11 @@ namespace DalleRex.CommonData
 		}
 
 		/// <summary>
-		/// The block keeps the given list (a new one when null).
+		/// The block keeps the given list.
 		/// </summary>
 		public EventDataBlock(ArrayList arEventDataEntries, EventDataBlockTypes eType)
 		{
-			m_arEventDataEntries = arEventDataEntries == null ? new ArrayList() : arEventDataEntries;
+			m_arEventDataEntries = arEventDataEntries;
 			mbtType = eType;
 		}
 
@@ -72,8 +72,6 @@ namespace DalleRex.CommonData
 
 		public void AddEvent(EventEntry objEvent)
 		{
-			if (m_arEventDataEntries == null)
-				m_arEventDataEntries = new ArrayList();
 			m_arEventDataEntries.Add(objEvent);
 		}
 

@@ -8,7 +8,6 @@ namespace DalleRex.CommonData
 	public class EventDataException : ApplicationException
 	{
 		public EventDataException(string strMessage) : base(strMessage) {}
-		public EventDataException(string strMessage, Exception innerException) : base(strMessage, innerException) {}
 	}
 
 	/// <summary>

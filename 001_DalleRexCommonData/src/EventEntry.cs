@@ -98,6 +98,7 @@ namespace DalleRex.CommonData
 	{
 		private ChangeOfStateEventState m_eEventState = ChangeOfStateEventState.Unknown;
 		private EventDataBlockTypes m_eDataBlockType = EventDataBlockTypes.Generic;
+		// True when the change raised an alarm.
 		private bool m_bAlarm;
 
 		public ChangeOfStateEventEntry() : base(EventType.ChangeOfState)
@@ -115,7 +116,6 @@ namespace DalleRex.CommonData
 		public ChangeOfStateEventState EventState
 		{
 			get {return m_eEventState;}
-			set {m_eEventState = value;}
 		}
 
 		/// <summary>
@@ -126,15 +126,6 @@ namespace DalleRex.CommonData
 		{
 			get {return m_eDataBlockType;}
 			set {m_eDataBlockType = value;}
-		}
-
-		/// <summary>
-		/// True when the change raised an alarm.
-		/// </summary>
-		public bool Alarm
-		{
-			get {return m_bAlarm;}
-			set {m_bAlarm = value;}
 		}
 
 		public override void LoadXMLData(XmlElement objEventElement)
@@ -167,7 +158,6 @@ namespace DalleRex.CommonData
 		public SystemEventState EventState
 		{
 			get {return m_eEventState;}
-			set {m_eEventState = value;}
 		}
 
 		public override void LoadXMLData(XmlElement objEventElement)
@@ -192,12 +182,6 @@ namespace DalleRex.CommonData
 
 		public DataLoggingEventEntry() : base(EventType.DataLogging)
 		{
-		}
-
-		public DataLoggingEventState EventState
-		{
-			get {return m_eEventState;}
-			set {m_eEventState = value;}
 		}
 
 		public override void LoadXMLData(XmlElement objEventElement)

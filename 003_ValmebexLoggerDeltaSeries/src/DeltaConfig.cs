@@ -883,7 +883,6 @@ namespace Valmebex.Logger.DeltaSeries
         /// </summary>
         private void AttachMessageCompressionEvents()
         {
-            DettachMessageCompressionEvents();
             var digitalChannel = DigitalChannels.FirstOrDefault();
             if (digitalChannel != null)
                 m_CompressionFields.AddRange(digitalChannel.Configuration.Fields);

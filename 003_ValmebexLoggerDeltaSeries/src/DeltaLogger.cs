@@ -90,14 +90,6 @@ namespace Valmebex.Logger.DeltaSeries
 
         #region Commands
         /// <summary>
-        /// Sends one command in its default form; any error is dropped.
-        /// </summary>
-        public bool SendCommand(DeltaCommand command)
-        {
-            return SendCommand(command, new List<EventReport>());
-        }
-
-        /// <summary>
         /// Sends one command and waits for its reply, adding any error to errors. A read-only command is sent as a
         /// read request (GetFormat) unless a format is given, any other as a write (StandardOutput). With no device
         /// the command goes to TrySendRemoteCommands when commsMethod names a remote method, with key as its
@@ -136,7 +128,7 @@ namespace Valmebex.Logger.DeltaSeries
         /// </summary>
         public bool SendAbort()
         {
-            return SendCommand(new Abort("#", "d"));
+            return SendCommand(new Abort("#", "d"), new List<EventReport>());
         }
 
         /// <summary>

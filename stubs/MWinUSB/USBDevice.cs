@@ -1,6 +1,6 @@
 // Stand-in for the maker's USB layer (assembly MWinUSB, namespace Valmebex.Communications.USB), which can't be had.
 // There is no hardware: the caller that attaches a device (an example or a test) answers each command text sent to
-// it through Responder, and each block written to its default pipe through PipeResponder, or pushes text with Reply.
+// it through Responder, and each block written to its default pipe through PipeResponder.
 // Every answer comes back later, in order, on another thread, through ResponseReceived.
 using System;
 using System.Text;
@@ -144,15 +144,6 @@ namespace Valmebex.Communications.USB
         public void SimulateEcho(string text)
         {
             RaiseActivity(text);
-        }
-
-        /// <summary>
-        /// Pushes a text from the device, such as an unsolicited message, after the answers already queued.
-        /// </summary>
-        public void Reply(string text)
-        {
-            if (IsConnected)
-                Enqueue(() => Deliver(text));
         }
 
         /// <summary>

@@ -7,19 +7,17 @@ namespace CommonLib
 	/// </summary>
 	public class FileNameInformation
 	{
-		private string m_strSite = "";
-		private string[] m_arNumericSiteId = new string[] { "NULL" };
+		private readonly string m_strSite = "";
+		private readonly string[] m_arNumericSiteId = new string[] { "NULL" };
 
 		public string Site
 		{
 			get { return m_strSite; }
-			set { m_strSite = value == null ? "" : value; }
 		}
 
 		public string[] numeric_SiteId
 		{
 			get { return m_arNumericSiteId; }
-			set { m_arNumericSiteId = value; }
 		}
 	}
 }

@@ -139,9 +139,9 @@ namespace DalleRex.CommonLib
 		}
 
 		/// <summary>
-		/// Set by the host at start-up.
+		/// Unknown here: the stand-in is no particular application.
 		/// </summary>
-		public AppType Application { get; set; }
+		public AppType Application { get; }
 	}
 
 	/// <summary>

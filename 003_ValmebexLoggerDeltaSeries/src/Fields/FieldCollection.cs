@@ -19,26 +19,6 @@ namespace Valmebex.Logger.DeltaSeries.Fields
             item.UntypedValueChanged += Field_UntypedValueChanged;
         }
 
-        protected override void SetItem(int index, Field item)
-        {
-            this[index].UntypedValueChanged -= Field_UntypedValueChanged;
-            base.SetItem(index, item);
-            item.UntypedValueChanged += Field_UntypedValueChanged;
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].UntypedValueChanged -= Field_UntypedValueChanged;
-            base.RemoveItem(index);
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (var field in this)
-                field.UntypedValueChanged -= Field_UntypedValueChanged;
-            base.ClearItems();
-        }
-
         private void Field_UntypedValueChanged(object sender, ValueChangedEventsArgs<object> e)
         {
             var handler = FieldValueChanged;

@@ -26,12 +26,6 @@ namespace Valmebex.Logger.DeltaSeries.Fields
             Display = display;
         }
 
-        public FieldDateTime(DisplayType display, DateTime value)
-            : base(value)
-        {
-            Display = display;
-        }
-
         protected override string FormatValue(DateTime value)
         {
             return value.ToString(Display == DisplayType.DateEuropean ? DateFormats[0] : TimeFormats[0], CultureInfo.InvariantCulture);

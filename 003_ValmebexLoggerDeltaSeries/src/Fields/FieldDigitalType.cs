@@ -6,15 +6,6 @@ namespace Valmebex.Logger.DeltaSeries.Fields
     /// </summary>
     public class FieldDigitalType : Field<byte>
     {
-        public FieldDigitalType()
-        {
-        }
-
-        public FieldDigitalType(DigitalSensorType sensorType, DigitalEventType events)
-            : base(Pack(sensorType, events))
-        {
-        }
-
         public DigitalSensorType DigitalSensorType
         {
             get { return (DigitalSensorType)(Value & 0x0F); }

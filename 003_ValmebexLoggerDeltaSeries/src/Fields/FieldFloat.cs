@@ -2,10 +2,6 @@ namespace Valmebex.Logger.DeltaSeries.Fields
 {
     public class FieldFloat : Field<float>
     {
-        public FieldFloat()
-        {
-        }
-
         public FieldFloat(float value)
             : base(value)
         {

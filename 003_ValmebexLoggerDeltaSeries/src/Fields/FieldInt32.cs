@@ -2,10 +2,6 @@ namespace Valmebex.Logger.DeltaSeries.Fields
 {
     public class FieldInt32 : Field<int>
     {
-        public FieldInt32()
-        {
-        }
-
         public FieldInt32(int value)
             : base(value)
         {

@@ -7,13 +7,5 @@ namespace Valmebex.Logger.DeltaSeries.Fields
     /// </summary>
     public class FieldLoggingFunctionEnum : Field<LoggingFunctionEnum>
     {
-        public FieldLoggingFunctionEnum()
-        {
-        }
-
-        public FieldLoggingFunctionEnum(LoggingFunctionEnum value)
-            : base(value)
-        {
-        }
     }
 }

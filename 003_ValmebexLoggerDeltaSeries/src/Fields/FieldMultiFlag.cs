@@ -25,11 +25,6 @@ namespace Valmebex.Logger.DeltaSeries.Fields
             get { return m_Flags[index]; }
         }
 
-        public int Count
-        {
-            get { return m_Flags.Length; }
-        }
-
         public override bool IsDirty
         {
             get

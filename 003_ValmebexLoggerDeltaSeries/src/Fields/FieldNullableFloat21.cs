@@ -8,15 +8,6 @@ namespace Valmebex.Logger.DeltaSeries.Fields
     /// </summary>
     public class FieldNullableFloat21 : Field<Float21?>
     {
-        public FieldNullableFloat21()
-        {
-        }
-
-        public FieldNullableFloat21(Float21? value)
-            : base(value)
-        {
-        }
-
         protected override string FormatValue(Float21? value)
         {
             return value.HasValue ? value.Value.ToString() : string.Empty;

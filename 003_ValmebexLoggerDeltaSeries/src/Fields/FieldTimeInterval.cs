@@ -5,13 +5,5 @@ namespace Valmebex.Logger.DeltaSeries.Fields
     /// </summary>
     public class FieldTimeInterval : Field<TimeInterval>
     {
-        public FieldTimeInterval()
-        {
-        }
-
-        public FieldTimeInterval(TimeInterval value)
-            : base(value)
-        {
-        }
     }
 }

@@ -7,13 +7,5 @@ namespace Valmebex.Logger.DeltaSeries.Fields
     /// </summary>
     public class FieldUnits : Field<DataUnitsEnum>
     {
-        public FieldUnits()
-        {
-        }
-
-        public FieldUnits(DataUnitsEnum value)
-            : base(value)
-        {
-        }
     }
 }
