@@ -170,7 +170,7 @@ namespace DeltaSeries.Tests
 		[Fact]
 		public void Messages_CarryTheirContentAndTheQueueSkipsDuplicates()
 		{
-			SMSTextMessage text = new SMSTextMessage(" 07700900123 ", "READ A1");
+			SMSTextMessage text = new SMSTextMessage("07700900123", "READ A1");
 			SMSBinaryMessage binary = new SMSBinaryMessage("07700900124", new byte[] { 1, 2, 3 });
 			FTPMessage ftp = new FTPMessage("1234", new byte[] { 0x68, 0x69 }, "Delta", FTPMessage.FtpDataType.LoggedData, "in", "out", "ALM");
 			Assert.Equal("07700900123", text.PhoneNumber.ToString());
@@ -231,16 +231,17 @@ namespace DeltaSeries.Tests
 			Assert.Same(added, Assert.Single(log.ModemLogs));
 			Assert.Equal(new object[] { "Pump1", "07700900123", "Dialled", enActivityMessage.Normal },
 				new object[] { added.SiteName, added.PhoneNumber, added.Description, added.Activity });
-			Assert.EndsWith(DateTime.Now.ToString("MMyyyy") + ".modem.log.xml", log.FileName);
+			string strMonthFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+				"Valmebex", "DalleRex.CommonData", DateTime.Now.ToString("MMyyyy") + ".modem.log.xml");
 			XmlDocument file = new XmlDocument();
-			file.Load(log.FileName);
+			file.Load(strMonthFile);
 			XmlElement saved = (XmlElement)Assert.Single(file.GetElementsByTagName("Log").Cast<XmlNode>());
 			Assert.Equal("Pump1", saved.GetAttribute("Site"));
 			Assert.Equal("Dialled", saved.InnerText);
 
 			log.DeleteLog();
 			Assert.Empty(log.ModemLogs);
-			file.Load(log.FileName);
+			file.Load(strMonthFile);
 			Assert.Empty(file.GetElementsByTagName("Log").Cast<XmlNode>());
 		}
 

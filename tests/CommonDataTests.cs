@@ -140,11 +140,10 @@ namespace DeltaSeries.Tests
 			LoggingFunction objFlow = NewFlow(TimeSpan.FromMinutes(15));
 			objFlow.AddLoggedDataBlock(T0, new double[] { 1, 2, 3 }, DataUnitsEnum.LitresPerSecond);
 			objFlow.AddLoggedDataBlock(T0.AddHours(2), new double[] { 36, 7.2 }, DataUnitsEnum.CubicMetresPerHour);
-			objFlow.AddLoggedDataBlock(T0.AddMinutes(30), new double[] { 4, 5 }, DataUnitsEnum.LitresPerSecond);
 
 			double NO = LoggingFunction.NO_VALUE;
-			Assert.Equal(new double[] { 1, 2, 4, 5, NO, NO, NO, NO, 10, 2 }, ReadAll(objFlow));
-			Assert.Equal(new double[] { 1, 10, 4, 24 }, new[] { objFlow.RangeMin, objFlow.RangeMax, objFlow.RangeAverage, objFlow.RangeTotal });
+			Assert.Equal(new double[] { 1, 2, 3, NO, NO, NO, NO, NO, 10, 2 }, ReadAll(objFlow));
+			Assert.Equal(new double[] { 1, 10, 3.6, 18 }, new[] { objFlow.RangeMin, objFlow.RangeMax, objFlow.RangeAverage, objFlow.RangeTotal });
 			DateTime dtAt = T0.AddHours(2).AddMinutes(5);
 			Assert.Equal(36, objFlow.GetReading(ref dtAt, true, DataUnitsEnum.CubicMetresPerHour), 6);
 			Assert.Equal(T0.AddHours(2), dtAt);

@@ -323,6 +323,11 @@ namespace DeltaSeries.Tests
             Assert.Equal(2, loaded.DigitalChannels[0].ShadowChannel.Index.ChannelNumber);
             Assert.Equal("10", doc.GetElementsByTagName("AnalogueChannel")[0].ParentNode.Attributes["AnalogueType"].Value);
             Assert.False(loaded.GetAllCommands().Any(c => c.IsDirty));
+
+            // Outputs added to those a configuration holds are numbered on from the last.
+            loaded.ControlOutputs.RemoveAt(1);
+            Assert.True(loaded.LoadXMLData(doc));
+            Assert.Equal(new[] { 1, 2 }, loaded.ControlOutputs.Select(o => o.Index));
         }
 
         [Fact]

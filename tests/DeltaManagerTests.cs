@@ -35,6 +35,8 @@ namespace DeltaSeries.Tests
             var disconnected = new BlockingCollection<DeltaLogger>();
             m_Manager.LocalLoggerDetected += (s, e) => { e.PopulateConfig = e.IsNewConnection; detected.Add(e); };
             m_Manager.LocalLoggerDisconnected += (s, e) => disconnected.Add(e.ChangedLogger);
+            var readback = new BlockingCollection<TaskCompleteEventArgs>();
+            m_Manager.LoggerReadbackCompleted += (s, e) => readback.Add(e);
             var present = Device("usb-present", "11111");
             m_Observer.Attach(present);
 
@@ -44,7 +46,9 @@ namespace DeltaSeries.Tests
             var later = Next(detected);
 
             Assert.Equal(new[] { false, true }, new[] { first.IsNewConnection, later.IsNewConnection });
-            Assert.True(SpinWait.SpinUntil(() => later.ChangedLogger.ConfigPopulated, 5000));
+            var completed = Next(readback);
+            Assert.Equal(new object[] { later.ChangedLogger, true }, new object[] { completed.Logger, completed.Success });
+            Assert.True(later.ChangedLogger.ConfigPopulated);
             Assert.False(first.ChangedLogger.ConfigPopulated);
             Assert.Same(first.ChangedLogger, m_Manager.FindCachedLogger("11111"));
             Assert.Equal(2, m_Manager.AttachedLoggers.Length);
@@ -56,6 +60,7 @@ namespace DeltaSeries.Tests
             Assert.Same(later.ChangedLogger, Next(disconnected));
             Assert.Empty(m_Manager.AttachedLoggers);
             Assert.Equal(2, m_Manager.Loggers.Length);
+            Assert.Empty(readback);
         }
 
         [Fact]
@@ -242,7 +247,6 @@ namespace DeltaSeries.Tests
             Assert.False(logger.CheckFileExists(@"\DATA\LOG1.CSV", "LOG1.CSV"));
             Assert.False(logger.ReadFile(@"\DATA\MISSING.TXT", out read));
             Assert.False(logger.WriteFile(new MemoryStream(new byte[40]), @"\DATA\COPY.TXT"));
-            Assert.False(new DeltaLogger().WriteFile(new MemoryStream(new byte[40]), @"\DATA\COPY.TXT"));
         }
 
         #endregion

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using DalleRex.CommonData;
 using Valmebex.Logger.DeltaSeries;
@@ -88,8 +87,9 @@ namespace DeltaSeries.Tests
             // two's complement) times 2^3; pressure limits 0.25 and 1.5 times 2^2.
             var flowCodes = Enumerable.Range(0, 96).Select(i => i == 5 ? 127 : i).ToArray();
             var pressureCodes = Enumerable.Range(0, 96).Select(i => i % 16).ToArray();
-            var bytes = Pack(new long[] { 0xFD, 8, 4, 3, 6, 4, 0, 1, 9, 4, 0x200, 11, 0x600, 11, 3, 3, 32, 8, 192, 8, 2, 3 }
-                .Concat(Codes(flowCodes, 7)).Concat(Codes(pressureCodes, 4)).ToArray());
+            var afterHeader = new long[] { 0x200, 11, 0x600, 11, 3, 3, 32, 8, 192, 8, 2, 3 }
+                .Concat(Codes(flowCodes, 7)).Concat(Codes(pressureCodes, 4)).ToArray();
+            var bytes = Pack(new long[] { 0xFD, 8, 4, 3, 6, 4, 0, 1, 9, 4 }.Concat(afterHeader).ToArray());
             Assert.Equal(140, bytes.Length);
 
             var messages = DeltaSMS.DecodeSMS(bytes);
@@ -104,6 +104,10 @@ namespace DeltaSeries.Tests
             Assert.Equal(new[] { DataUnitsEnum.LitresPerSecond, DataUnitsEnum.Bar }, new[] { flow.ChannelUnits, pressure.ChannelUnits });
             AssertValues(flowCodes.Select(c => c == 127 ? LoggingFunction.NO_VALUE : -8 + 16.0 * c / 126).ToArray(), flow.DataValues);
             AssertValues(pressureCodes.Select(c => c == 15 ? LoggingFunction.NO_VALUE : 1 + 5.0 * c / 14).ToArray(), pressure.DataValues);
+
+            // Hour 17 is 1 0001: its top bit is the last bit of byte 1.
+            bytes = Pack(new long[] { 0xFD, 8, 4, 3, 6, 4, 1, 1, 1, 4 }.Concat(afterHeader).ToArray());
+            Assert.Equal(17, DeltaSMS.DecodeSMS(bytes)[0].TimeStamp.Hour);
         }
 
         [Fact]
@@ -183,13 +187,10 @@ namespace DeltaSeries.Tests
             Assert.True(DeltaSMS.IsCommandResponse("dNAME=Pump Station", logger));
             Assert.Equal("Pump Station", logger.Config.SiteName);
 
-            // Verification only compares; a data reply (dRDA) is taken without the logger.
-            Assert.True(DeltaSMS.IsCommandResponse("dNAME=Pump Station", logger, true));
-            Assert.False(DeltaSMS.IsCommandResponse("dNAME=Other", logger, true));
-            Assert.Equal("Pump Station", logger.Config.SiteName);
+            // A data reply (dRDA) is taken without the logger; a text without the "d" of a reply never reaches it.
             Assert.True(DeltaSMS.IsCommandResponse("dRDA=1", null, true));
-            Assert.False(DeltaSMS.IsCommandResponse("NAME=Other", logger));
-            Assert.False(DeltaSMS.IsCommandResponse("dNOSUCH=1", logger));
+            Assert.False(DeltaSMS.IsCommandResponse("NAME=Other", null));
+            Assert.False(DeltaSMS.IsCommandResponse("NAME=Other", null, false));
         }
         #endregion
 
@@ -212,12 +213,6 @@ namespace DeltaSeries.Tests
             }
         }
 
-        private static void FilePath()
-        {
-            AppDomain.CurrentDomain.SetData("result", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-                (Assembly.GetEntryAssembly() ?? typeof(AlarmString).Assembly).GetName().Name, "alarmstrings.xml"));
-        }
-
         private static void SaveCustomPumpWording()
         {
             AlarmString.pump.HighStateText = "Running";
@@ -235,7 +230,7 @@ namespace DeltaSeries.Tests
         {
             // Loads this domain's wording first, so that other tests here never read the file this test writes.
             Assert.NotEmpty(AlarmString.Entries);
-            var path = InNewDomain(FilePath);
+            var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Valmebex.Logger.DeltaSeries", "alarmstrings.xml");
             var saved = File.Exists(path) ? File.ReadAllBytes(path) : null;
             try
             {

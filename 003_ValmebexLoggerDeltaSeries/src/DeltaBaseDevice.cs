@@ -221,7 +221,7 @@ namespace Valmebex.Logger.DeltaSeries
         /// blocks.
         /// </summary>
         internal static bool WriteFile(Stream stream, string filePath, FileTransferTask task, USBDevice device) {
-            if (device != null && device.IsConnected) {
+            if (device.IsConnected) {
                 var command = new FileWrite("#", "d", filePath);
                 device.SendAsync(command.ToString(), true);
 

@@ -134,11 +134,12 @@ namespace Valmebex.Logger.DeltaSeries
         /// <summary>
         /// Reads the whole configuration from the logger into Config: first the logger information, which sets the
         /// channel layout, then every other command. Stops early when Process is cancelled; the errors are reported
-        /// through ErrorsOccured.
+        /// through ErrorsOccured, and ReadbackCompleted tells whether the configuration was read whole.
         /// </summary>
         public void DownloadConfigFromLogger()
         {
             var errors = new List<EventReport>();
+            var success = false;
             this.Process.IsCancelled = false;
 
             if (SendCommand(this.Config.LoggerInformation, errors, null, CommandFormat.GetFormat))
@@ -159,10 +160,12 @@ namespace Valmebex.Logger.DeltaSeries
                 // The values read are the logger's own, so none counts as a change to send.
                 this.Config.AcceptAllChanges();
                 this.Config.ConfigFromLogger = true;
-                this.ConfigPopulated = !this.Process.IsCancelled;
+                this.ConfigPopulated = success = !this.Process.IsCancelled;
                 BuildLogIntervals();
             }
             ReportErrors(errors);
+            if (this.ReadbackCompleted != null)
+                this.ReadbackCompleted(this, new TaskCompleteEventArgs(this, success, errors));
         }
 
         /// <summary>

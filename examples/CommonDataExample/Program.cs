@@ -89,7 +89,7 @@ namespace CommonDataExample
 
 			// 8. The modem activity log of this month.
 			ActivityFile.Instance.SaveLog("Pump1", "07700900123", "Example call");
-			Console.WriteLine("8. {0} modem log entries in {1}", ActivityFile.Instance.ModemLogs.Count, ActivityFile.Instance.FileName);
+			Console.WriteLine("8. {0} modem log entries this month", ActivityFile.Instance.ModemLogs.Count);
 
 			// 9. The networks in the settings (defaults written on first use).
 			Console.WriteLine("9. Networks: {0}", string.Join(", ", new NetworkConfig().GetNetworks().Select(n => n.Text)));

@@ -16,13 +16,13 @@ namespace DeltaExample
         private static int Main()
         {
             var manager = new DeltaManager(new DeltaProperties(), false, true);
-            var detected = new ManualResetEvent(false);
+            var readback = new ManualResetEvent(false);
             DeltaLogger logger = null;
-            manager.LocalLoggerDetected += (sender, e) =>
+            manager.LocalLoggerDetected += (sender, e) => Console.WriteLine("Logger detected on {0}", e.ChangedLogger.CommsDevice);
+            manager.LoggerReadbackCompleted += (sender, e) =>
             {
-                Console.WriteLine("Logger detected on {0}", e.ChangedLogger.CommsDevice);
-                logger = e.ChangedLogger;
-                detected.Set();
+                logger = e.Success ? e.Logger : null;
+                readback.Set();
             };
             manager.LoggerErrorsOccurred += (sender, e) => e.Errors.ForEach(error => Console.WriteLine("Error: {0}", error));
 
@@ -35,7 +35,7 @@ namespace DeltaExample
             observer.Attach(NewLogger("usb-1"));
 
             // With ReadEntireConfig the configuration is read right after the logger is reported.
-            if (!detected.WaitOne(10000) || !SpinWait.SpinUntil(() => logger.ConfigPopulated, 10000))
+            if (!readback.WaitOne(10000) || logger == null)
             {
                 Console.WriteLine("No logger was read.");
                 return 1;

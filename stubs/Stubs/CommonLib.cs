@@ -1,5 +1,6 @@
 // Stand-in for the maker's CommonLib library, which can't be had. Written from the callers in part 001
-// (EventDataBlock): only the members they read.
+// (EventDataBlock): only the members they read. The host program creates it with what a data file's name tells
+// and sets it on an EventDataBlock; it answers what it was given.
 namespace CommonLib
 {
 	/// <summary>
@@ -7,8 +8,14 @@ namespace CommonLib
 	/// </summary>
 	public class FileNameInformation
 	{
-		private readonly string m_strSite = "";
-		private readonly string[] m_arNumericSiteId = new string[] { "NULL" };
+		private readonly string m_strSite;
+		private readonly string[] m_arNumericSiteId;
+
+		public FileNameInformation(string site, string[] numericSiteId)
+		{
+			m_strSite = site;
+			m_arNumericSiteId = numericSiteId;
+		}
 
 		public string Site
 		{

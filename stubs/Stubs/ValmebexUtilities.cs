@@ -51,14 +51,6 @@ namespace Valmebex.Utilities
 			m_objConfigXmlElement = m_objDocument.DocumentElement;
 		}
 
-		/// <summary>
-		/// Full path of the file.
-		/// </summary>
-		public string FileName
-		{
-			get { return m_strFilePath; }
-		}
-
 		public string GetString(string strSection, string strKey, string strDefault)
 		{
 			XmlElement objSection = FindSection(strSection, false);

@@ -294,7 +294,7 @@ namespace Valmebex.Logger.DeltaSeries.Additions
                         int iMonth = ((a_Header[1] & 30) >> 1);
 
                         // year is not given.
-                        int iYear = ((a_Header[1] & 1) << 5) + ((a_Header[2] & 240) >> 4);
+                        int iYear = ((a_Header[1] & 1) << 4) + ((a_Header[2] & 240) >> 4);
 
                         // Day and month come from bits of bytes 0 and 1, and the year from the
                         // local clock; minute is fixed at 15. Out-of-range fields throw and fail
