@@ -181,7 +181,10 @@ namespace DalleRex.PlugIn
             m_btnAbort.Bounds = Bounds;
             m_btnAbort.Top -= 1;
             m_btnAbort.Height += 2;
-            m_btnAbort.Width = (int)(objStatusBarPanel.Parent.CreateGraphics().MeasureString(m_btnAbort.Text, objStatusBarPanel.Parent.Font).Width * 1.3 + 4);
+            using (Graphics objGraphics = objStatusBarPanel.Parent.CreateGraphics())
+            {
+                m_btnAbort.Width = (int)(objGraphics.MeasureString(m_btnAbort.Text, objStatusBarPanel.Parent.Font).Width * 1.3 + 4);
+            }
             objStatusBarPanel.Parent.Controls.Add(m_btnAbort);
         }
 
@@ -234,17 +237,19 @@ namespace DalleRex.PlugIn
             // X = 302 - (60 + 2) = 240.
             if (Text != "")
             {
-                StringFormat format = new StringFormat();
-                format.Alignment = StringAlignment.Near;
-                format.LineAlignment = StringAlignment.Center;
-				int iXpos = objRectangle.X - ((int)objTextSizeF.Width + PROGRESS_BAR_GAP);
-				objGraphics.DrawString(Text, 
-					objStatusBarPanel.Parent.Font,
-					new SolidBrush(
-					Color.FromKnownColor(System.Drawing.KnownColor.Highlight)),
-					(float)iXpos,
-                    (float)(objStatusBarPanel.Parent.Height / 2),
-					format);
+                using (StringFormat format = new StringFormat())
+                using (SolidBrush objBrush = new SolidBrush(Color.FromKnownColor(System.Drawing.KnownColor.Highlight)))
+                {
+                    format.Alignment = StringAlignment.Near;
+                    format.LineAlignment = StringAlignment.Center;
+                    int iXpos = objRectangle.X - ((int)objTextSizeF.Width + PROGRESS_BAR_GAP);
+                    objGraphics.DrawString(Text,
+                        objStatusBarPanel.Parent.Font,
+                        objBrush,
+                        (float)iXpos,
+                        (float)(objStatusBarPanel.Parent.Height / 2),
+                        format);
+                }
             }
         }
 
