@@ -107,6 +107,8 @@ namespace DeltaSeries.Tests
 			Assert.False(DataUnitsType.TryConvertUnits(5.0, DataUnitsEnum.Volts, DataUnitsEnum.Metres, out dResult));
 			Assert.Equal(5.0, dResult);
 			Assert.Equal(5.0, DataUnitsType.ConvertUnits(5.0, DataUnitsEnum.Volts, DataUnitsEnum.Metres));
+			Assert.False(DataUnitsType.TryConvertUnits(double.NaN, DataUnitsEnum.LitresPerSecond, DataUnitsEnum.CubicMetresPerHour, out dResult));
+			Assert.True(double.IsNaN(dResult));
 		}
 
 		[Fact]
@@ -155,6 +157,20 @@ namespace DeltaSeries.Tests
 			Assert.Equal(ReadingsTypeEnum.Average, objLoaded.ReadingsType.ReadingsTypeEnum);
 			Assert.Equal(DataUnitsEnum.LitresPerSecond, objLoaded.DataUnits.DataUnitsEnum);
 			Assert.Equal(TimeSpan.FromMinutes(15), objLoaded.DataInterval);
+
+			// Merging into a channel in other units leaves the source's readings as they were.
+			LoggingFunction objMerged = new LoggingFunction("Inflow", "North Reservoir", LoggingFunctionEnum.Flow, ReadingsTypeEnum.Average, DataUnitsEnum.CubicMetresPerHour, TimeSpan.FromMinutes(15));
+			objMerged.AddLoggedDataBlock(objFlow);
+			Assert.Equal(new double[] { 3.6, 7.2, 10.8 }, Readings(objMerged, 0));
+			Assert.Equal(new double[] { 1, 2, 3 }, Readings(objFlow, 0));
+
+			// Without snapping, a pass from a block's start gives its first reading; a new pass
+			// starts where it is asked to, not where the last one stopped.
+			double dReading;
+			Assert.True(objFlow.GetFirstReading(out dReading, out dtAt, T0, false));
+			Assert.Equal(new object[] { 1.0, T0 }, new object[] { dReading, dtAt });
+			Assert.True(objFlow.GetFirstReading(out dReading, out dtAt, T0.AddHours(2), true));
+			Assert.Equal(new object[] { 10.0, T0.AddHours(2) }, new object[] { dReading, dtAt });
 		}
 
 		[Fact]
@@ -171,6 +187,9 @@ namespace DeltaSeries.Tests
 			Assert.Equal(new double[] { 1, 1, 4, 4 }, Readings(objFlow, 0));
 			Assert.Equal(new double[] { 5, 5, 5, 5 }, Readings(objFlow, 1));
 			Assert.Equal(3, objFlow.LoggedDataBlockCount);
+			// Data from the middle of an interval starts at that interval.
+			LoggedDataBlock objPart = ((LoggedDataBlock)objFlow.GetDataBlocks()[2]).GetDataFrom(T0.AddMinutes(21).AddSeconds(30));
+			Assert.Equal(T0.AddMinutes(21), objPart.DataStart);
 			Assert.Throws<LoggedDataException>(() => objFlow.AddLoggedDataBlock(T0.AddSeconds(90), new double[] { 6 }, DataUnitsEnum.LitresPerSecond));
 		}
 
@@ -181,6 +200,9 @@ namespace DeltaSeries.Tests
 			LoggingFunction objFlow = NewFlow(TimeSpan.FromMinutes(1));
 			LoggedDataBlock objMixed = objFlow.AddLoggedDataBlock(T0, new double[] { 1, NO }, DataUnitsEnum.LitresPerSecond);
 			LoggedDataBlock objEmpty = objFlow.AddLoggedDataBlock(T0.AddMinutes(10), new ArrayList { NO, NO }, DataUnitsEnum.LitresPerSecond, new[] { true, true });
+			// A gap stays a gap when the readings come in other units.
+			LoggedDataBlock objConverted = objFlow.AddLoggedDataBlock(T0.AddMinutes(20), new double[] { 36, NO }, DataUnitsEnum.CubicMetresPerHour);
+			Assert.Equal(new[] { 10, NO }, (double[])objConverted.DataReadings.ToArray(typeof(double)));
 
 			Assert.Equal(new[] { true, true }, new[] { objMixed.m_bHasGaps, objMixed.m_bHasValues });
 			Assert.Equal(new[] { true, false }, new[] { objEmpty.m_bHasGaps, objEmpty.m_bHasValues });
@@ -265,6 +287,14 @@ namespace DeltaSeries.Tests
 			Assert.True(objFlow.IsDerived);
 			Assert.Equal(DataUnitsEnum.CubicMetresPerHour, objFlow.DataUnits.DataUnitsEnum);
 			Assert.Equal(new[] { 1.0, 600 / 900.0, 0 }, ReadAll(objFlow), new DoubleComparer());
+			// The read back closes the derived channel only; the log itself is unchanged.
+			Assert.Equal(objReloaded.GetXMLData(), objEvents.GetXMLData());
+
+			// With no channel given, the block of the type asked for is removed.
+			objEvents.GetEventDataBlockEx(EventDataBlockTypes.Alarm, "");
+			Assert.True(objEvents.RemoveEventDataBlock(EventDataBlockTypes.Alarm, ""));
+			Assert.Null(objEvents.GetEventDataBlock(EventDataBlockTypes.Alarm, ""));
+			Assert.NotNull(objEvents.GetEventDataBlock(EventDataBlockTypes.Generic, ""));
 		}
 
 		[Fact]

@@ -79,7 +79,7 @@ namespace DalleRex.CommonData
 
 
             // These factors are per metre. For example, 1 m = 1000 mm, and 1 m of water head ≈
-            // 98.0584 mBar ≈ 9.804 kPa. Because of this, lengths and pressures convert into each
+            // 98.0584 mBar = 9.80584 kPa. Because of this, lengths and pressures convert into each
             // other within one group.
             List<UnitPair> millimetreGroupUnits = new List<UnitPair>(new UnitPair[]{
                     new UnitPair(DataUnitsEnum.MilliMetres, 1000), 
@@ -89,8 +89,8 @@ namespace DalleRex.CommonData
                     new UnitPair(DataUnitsEnum.MilliBar, 98.0584M), 
                     new UnitPair(DataUnitsEnum.UnitsPoundsPerSquareInch, 1.4223M),
                     new UnitPair(DataUnitsEnum.Bar, 0.0980584M), 
-                    new UnitPair(DataUnitsEnum.Kilopascals, 9.804139432M),
-                    new UnitPair(DataUnitsEnum.Megapascals, 0.009804139432M),
+                    new UnitPair(DataUnitsEnum.Kilopascals, 9.80584M),
+                    new UnitPair(DataUnitsEnum.Megapascals, 0.00980584M),
             });
 
             // Height and Depth both get the same factor list as separate arrays. A UnitPair
@@ -415,17 +415,16 @@ namespace DalleRex.CommonData
         public static bool TryConvertUnits(double dReading, DataUnitsEnum eCurrentUnits, DataUnitsEnum eNewUnits, out double mResult)
         {
             decimal mRes = default(decimal);
-            // On failure mRes already holds the unconverted reading, so both branches pass the
-            // input value through. The exception is when the decimal cast itself throws, because
-            // that cast happens outside TryConvertUnits and is not caught here.
-            if (TryConvertUnits((decimal)dReading, eCurrentUnits, eNewUnits, out mRes))
+            // A reading that has no decimal form (NaN, infinite or out of range) is not cast, and
+            // like any failure it comes back unchanged with false.
+            if (Math.Abs(dReading) < (double)decimal.MaxValue && TryConvertUnits((decimal)dReading, eCurrentUnits, eNewUnits, out mRes))
             {
                 mResult = (double)mRes;
                 return true;
             }
             else
             {
-                mResult = (double)mRes;
+                mResult = dReading;
                 return false;
             }
         }
@@ -1157,9 +1156,8 @@ namespace DalleRex.CommonData
 
         public override bool Equals(object obj)
         {
-            // Two DataUnitsType objects are equal when their enums match. GetHashCode is still the
-            // reference hash, so equal objects can have different hash codes in hashed
-            // collections.
+            // Two DataUnitsType objects are equal when their enums match, and so are their hash
+            // codes.
             if (obj is DataUnitsType)
                 return (obj as DataUnitsType).DataUnitsEnum.Equals(this.DataUnitsEnum);
             else
@@ -1168,7 +1166,7 @@ namespace DalleRex.CommonData
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_eDataUnitsType.GetHashCode();
         }
 
         #endregion

@@ -36,6 +36,7 @@ namespace DalleRex.CommonData
 		private DateTime m_dtStart				= new DateTime(2099, 1, 1);
 		private DateTime m_dtEnd				= new DateTime(1976, 1, 1);
 		private	string m_SiteName				= "";
+		private string m_strFullDescription	= m_strDefaultEventsDescription;
 
 		private LanguageConversion lcConversion	= new LanguageConversion();
 		
@@ -237,11 +238,11 @@ namespace DalleRex.CommonData
 		{
             get
             {
-                return m_strDefaultEventsDescription;
+                return m_strFullDescription;
             }
             set
             {
-                m_strDefaultEventsDescription = value;
+                m_strFullDescription = value;
             }
         }
 
@@ -826,6 +827,9 @@ namespace DalleRex.CommonData
 				DateTime dtEnd		= DateTime.MinValue;
 					
 				EventDataBlock objEventDataBlock	= GetEventDataBlock(eEventDataBlockType, strChannel);
+				// The read back marks below go into a copy of the events, so the stored events stay
+				// as they are.
+				ArrayList arEventDataEntries		= new ArrayList(objEventDataBlock.EventDataEntries);
 				
 				// Check for active state
 				bool bActiveHigh = (objEventDataBlock.ExtraParameters.ContainsKey("ActiveHigh") ? bool.Parse(objEventDataBlock.ExtraParameters["ActiveHigh"]) : true);
@@ -846,7 +850,7 @@ namespace DalleRex.CommonData
 				{
 					// The time of the last read back from the generic block is added as an extra
 					// event that repeats the last known state, so the final on-period is closed.
-					// Each call appends to the stored entries, so repeated calls add it again.
+					// It is added to the copy only, so repeated calls do not add it again.
 					EventDataBlock	objGenericEventDataBlock	= GetEventDataBlock(EventDataBlockTypes.Generic, "");
                     if (objGenericEventDataBlock != null)
                     {
@@ -858,7 +862,7 @@ namespace DalleRex.CommonData
                                 ChangeOfStateEventState	chgStateEvent					= (objEventDataBlock.EventDataEntries[objEventDataBlock.EventDataEntries.Count - 1] as ChangeOfStateEventEntry).EventState;
                             
                                 // add new change of state event to mark the read back
-                                objEventDataBlock.EventDataEntries.Add(new ChangeOfStateEventEntry(chgBackEvent.EventTime, chgStateEvent, strChannel, false));
+                                arEventDataEntries.Add(new ChangeOfStateEventEntry(chgBackEvent.EventTime, chgStateEvent, strChannel, false));
                             }
                         }
                     }
@@ -876,13 +880,13 @@ namespace DalleRex.CommonData
               ChangeOfStateEventState chgOfState = bActiveHigh ? ChangeOfStateEventState.OneHighLevel : ChangeOfStateEventState.ZeroLowLevel;
 						    
 							// add new change of state event to mark the read back
-							objEventDataBlock.EventDataEntries.Add(new ChangeOfStateEventEntry(chgBackEvent.EventTime, chgOfState, strChannel, false));							
+							arEventDataEntries.Add(new ChangeOfStateEventEntry(chgBackEvent.EventTime, chgOfState, strChannel, false));							
 						}
 					}
 				}
 
 				// Loop through all the events and check which point the altering states start
-				foreach(EventEntry Event in objEventDataBlock.EventDataEntries)
+				foreach(EventEntry Event in arEventDataEntries)
 				{
 					if(Event is ChangeOfStateEventEntry)
 					{
@@ -956,10 +960,10 @@ namespace DalleRex.CommonData
 						int iLowCount = 0;
 
 						// go through all the events between the current time and the next interval
-						for(;iEventBlockIndex < objEventDataBlock.EventDataEntries.Count;iEventBlockIndex++)
+						for(;iEventBlockIndex < arEventDataEntries.Count;iEventBlockIndex++)
 						{
 							// get the interval between the two samples
-							EventEntry eventData	= objEventDataBlock.EventDataEntries[iEventBlockIndex] as EventEntry;
+							EventEntry eventData	= arEventDataEntries[iEventBlockIndex] as EventEntry;
 
 							// If we're beyond the next interval, break out of the loop
 							if(eventData.EventTime >= next)
@@ -979,10 +983,10 @@ namespace DalleRex.CommonData
 							if(eventData.EventType == EventType.System && bRain)
 							{
 								bProcessStartUp = ((sysEvt.EventState == SystemEventState.LoggerProgrammed || sysEvt.EventState == SystemEventState.LoggerReprogrammed)
-									&& eventData == objEventDataBlock.EventDataEntries[0]);
+									&& eventData == arEventDataEntries[0]);
 
 								bProcessStartUp = (bProcessStartUp || sysEvt.EventState == SystemEventState.LoggerReadBack
-									&& eventData == objEventDataBlock.EventDataEntries[objEventDataBlock.EventDataEntries.Count - 1]);
+									&& eventData == arEventDataEntries[arEventDataEntries.Count - 1]);
 							}
 
 							// Entries that are not change-of-state events keep the previous state.
@@ -1327,15 +1331,15 @@ namespace DalleRex.CommonData
 					}
 					else
 					{
-						// With no channel given, this removes the first block that has no channel
-						// or an empty one, whatever its type.
-						if(!objEventDataBlock.ExtraParameters.ContainsKey(CHANNEL))
+						// With no channel given, this removes the first block of the type that has
+						// no channel or an empty one.
+						if(objEventDataBlock.Type == eType && !objEventDataBlock.ExtraParameters.ContainsKey(CHANNEL))
 						{
 							m_arEventDataBlocks.Remove(objEventDataBlock);
 							bReturn = true;
 							break;
 						}
-						else if(objEventDataBlock.ExtraParameters[CHANNEL] == "")
+						else if(objEventDataBlock.Type == eType && objEventDataBlock.ExtraParameters[CHANNEL] == "")
 						{
 							m_arEventDataBlocks.Remove(objEventDataBlock);
 							bReturn = true;

@@ -172,10 +172,9 @@ namespace DalleRex.CommonData
       // readings 0 through the index inclusive.
       int iCount = bStartBlock?DataReadings.Count-iIndex:iIndex + 1;
       loggedDataBlock = new LoggedDataBlock();
-      // In From mode the new block starts at the requested time, not at the start of the interval
-      // containing it. Later readings therefore sit up to one interval earlier than they did in
-      // this block.
-      loggedDataBlock.DataStart = bStartBlock?dateTime:DataStart;
+      // In From mode the new block starts at the start of the interval containing the requested
+      // time, so every reading keeps its time.
+      loggedDataBlock.DataStart = bStartBlock?DataStart.AddSeconds(iIndex * m_objOwnerLoggingFunction.DataInterval.TotalSeconds):DataStart;
       loggedDataBlock.m_objOwnerLoggingFunction = m_objOwnerLoggingFunction;
       // The range is a shallow copy of the readings only. The fill flags and the gap and value
       // flags are not carried over.
@@ -199,9 +198,9 @@ namespace DalleRex.CommonData
       DateTime dataFinish = dataStart + m_objOwnerLoggingFunction.DataInterval;
       foreach(double d in DataReadings)
       {
-        // Interval bounds are inclusive at both ends. A time that falls exactly on a boundary
-        // therefore matches the earlier reading.
-        if (dateTime >= dataStart && dateTime <= dataFinish)
+        // An interval includes its start but not its end, so a time exactly on a boundary
+        // matches the reading that starts there, as in GetData.
+        if (dateTime >= dataStart && dateTime < dataFinish)
         {
           dReading = d;
           return true;
@@ -234,7 +233,7 @@ namespace DalleRex.CommonData
   /// A list of LoggedDataBlock objects with typed overloads over ArrayList. The base untyped Add
   /// and Insert are still reachable, so other types can still get in.
   /// </summary>
-  internal class LoggedDataBlockList : ArrayList
+  internal partial class LoggedDataBlockList : ArrayList
   {
     /// <summary>
     /// Indexer get property

@@ -7,7 +7,7 @@ namespace DalleRex.CommonData
 	/// <summary>
 	/// A collection of Logged Data Blocks : daat blocks containing a data start and an array of data readings and bFilled
 	/// </summary>
-	public partial class LoggedDataBlockList : CollectionBase
+	internal partial class LoggedDataBlockList
 	{
 	}
 }

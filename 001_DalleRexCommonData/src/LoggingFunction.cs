@@ -378,6 +378,7 @@ namespace DalleRex.CommonData
 		public void ClearDataBlocks()
 		{
 			m_arLoggedDataBlock.Clear();
+			m_bRecalculateStatistics = true;
 		}
 
 		/// <summary>
@@ -684,7 +685,7 @@ namespace DalleRex.CommonData
 
 		/// <summary>
 		/// Readings are converted in place into this channel's units before merging, so the
-		/// caller's list changes.
+		/// caller's list changes. NO_VALUE readings stay NO_VALUE.
 		/// </summary>
 		public LoggedDataBlock AddLoggedDataBlock(DateTime dtStart, ArrayList lstDataReadings, DataUnitsEnum eDataType, bool[] bFilled)
 		{
@@ -701,7 +702,10 @@ namespace DalleRex.CommonData
 			{
 				for (int i = 0; i < lstDataReadings.Count; i++)
 				{
-					lstDataReadings[i] = DataUnitsType.ConvertUnits((double)lstDataReadings[i], eDataType, (DataUnitsEnum)DataUnits);
+					if ((double)lstDataReadings[i] != NO_VALUE)
+					{
+						lstDataReadings[i] = DataUnitsType.ConvertUnits((double)lstDataReadings[i], eDataType, (DataUnitsEnum)DataUnits);
+					}
 				}
 			}
 
@@ -840,13 +844,13 @@ namespace DalleRex.CommonData
 		}
 
 		/// <summary>
-		/// Merges every block of another channel, converting from its units.
+		/// Merges every block of another channel, converting a copy of its readings from its units.
 		/// </summary>
 		public void AddLoggedDataBlock(LoggingFunction objLoggingFunction)
 		{
 			foreach (LoggedDataBlock objBlock in objLoggingFunction.m_arLoggedDataBlock)
 			{
-				AddLoggedDataBlock(objBlock.DataStart, objBlock.DataReadings, (DataUnitsEnum)objLoggingFunction.DataUnits, objBlock.m_bFilled);
+				AddLoggedDataBlock(objBlock.DataStart, new ArrayList(objBlock.DataReadings), (DataUnitsEnum)objLoggingFunction.DataUnits, objBlock.m_bFilled);
 			}
 		}
 
@@ -930,6 +934,12 @@ namespace DalleRex.CommonData
 				m_iLoggedDataRetrievalIndex = 0;
 				m_iDataReadingRetrievalIndex = 0;
 			}
+			else
+			{
+				// The block is found again from dtStart, not from where an earlier pass stopped.
+				m_iLoggedDataRetrievalIndex = -1;
+				m_iDataReadingRetrievalIndex = -1;
+			}
 			dReading = NO_VALUE;
 			bool bValidReading = false;
 			dtReading = new DateTime();
@@ -1009,7 +1019,7 @@ namespace DalleRex.CommonData
 								continue;
 							}
 
-							if (m_dtLoggedDataRetrievalReadingPosition <= m_arLoggedDataBlock[iBlock].DataStart.AddSeconds(-dTolerance))
+							if (m_dtLoggedDataRetrievalReadingPosition < m_arLoggedDataBlock[iBlock].DataStart.AddSeconds(-dTolerance))
 							{
 								m_iLoggedDataRetrievalIndex = -1;
 								break;

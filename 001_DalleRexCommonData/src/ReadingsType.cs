@@ -138,6 +138,10 @@ namespace DalleRex.CommonData {
                   sReadingsType.StartsWith(resourceManager.GetString("srCumulativeTotal").Substring(0, 3).ToUpper())) {
                 eReadingsType = ReadingsTypeEnum.CumulativeTotal;
             }
+            else if (sReadingsType.StartsWith("COM") ||
+                  sReadingsType.StartsWith(resourceManager.GetString("srComparison").ToUpper())) {
+                eReadingsType = ReadingsTypeEnum.Comparison;
+            }
             else {
                 throw new LoggedDataException(string.Format("{0} ({1})", resourceManager.GetString("srUnknownDataReadingsType"),value));
             }
