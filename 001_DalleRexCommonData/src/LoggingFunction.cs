@@ -392,6 +392,7 @@ namespace DalleRex.CommonData
 		public void AddDataBlock(LoggedDataBlock loggedDataBlock)
 		{
 			m_arLoggedDataBlock.Add(loggedDataBlock);
+			m_bRecalculateStatistics = true;
 		}
 
 		/// <summary>
