@@ -41,6 +41,10 @@ namespace DeltaSeries.Tests
 			Assert.Equal(@"Root\Group\Pump1\Flow", flow.FullName);
 			Assert.Equal(new[] { pump1, pump2 }, root.GetLoggers());
 			Assert.Same(pump1, flow.GetAssociatedSite());
+			PWObject south = PWObject.Create(ObjectType.Group, "South", root);
+			pump2.Parent = south;
+			Assert.Equal(new[] { pump1 }, group.Children.Cast<PWObject>());
+			Assert.Equal(new[] { pump2 }, south.Children.Cast<PWObject>());
 
 			pump1.SetCoordinates(new ValmebexPoint(51.5, -0.3, 10, 20));
 			pump2.SetCoordinates(new ValmebexPoint(52.5, -0.1, 0, 0));
@@ -80,6 +84,8 @@ namespace DeltaSeries.Tests
 			Assert.Single(PWObject.BaseLoadProperties(doc, "Contact", false));
 			Assert.Equal("Smith & Sons", PWObject.LoadProperties(doc, "Contact", false)["Owner"]);
 			Assert.Null(PWObject.LoadProperties(doc, "Missing", true));
+			doc.DocumentElement.AppendChild(doc.CreateElement("Elsewhere"));
+			Assert.Null(PWObject.LoadProperties(doc, "Elsewhere", true));
 
 			// A site without coordinates removes the saved section.
 			PWObject site = PWObject.Create(ObjectType.Site, "Pump1", null);
@@ -192,6 +198,9 @@ namespace DeltaSeries.Tests
 			Assert.Same(text, queue.Get(false));
 			Assert.Same(ftp, queue.Get(true));
 			Assert.Null(queue.Get(false));
+			queue.Put(null);
+			queue.Put(text);
+			Assert.Equal(2, queue.Count);
 		}
 
 		[Fact]
@@ -333,6 +342,22 @@ namespace DeltaSeries.Tests
 			XmlDocument saved = config.CreateXmlDoc();
 			Assert.Equal("43", ((XmlElement)saved.GetElementsByTagName("LoggerConfig")[0]).GetAttribute("SiteID"));
 			Assert.Equal("43", ((XmlElement)saved.GetElementsByTagName("SLI")[0]).GetAttribute("SiteID"));
+
+			// A file whose SLI section is nested deeper, which loading accepts, gets its own on save.
+			string file = Path.GetTempFileName();
+			try
+			{
+				File.WriteAllText(file, SLI_CONFIG.Replace("<SLI SiteID=\"42\" />", "<Old><SLI SiteID=\"42\" /></Old>"));
+				Assert.True(config.LoadXMLData(file));
+				config.SiteID = "43";
+				File.WriteAllText(file, config.GetXMLData());
+				Assert.True(config.LoadXMLData(file));
+				Assert.Equal("43", config.SiteID);
+			}
+			finally
+			{
+				File.Delete(file);
+			}
 		}
 
 		[Fact]

@@ -58,6 +58,11 @@ namespace DeltaSeries.Tests
 				EventConfig objEvent = objFunctionLoaded.Events.Item(0);
 				Assert.Equal(new object[] { EventSetupType.OutsideThresholds, 12.5, 1.25, 0.5, true },
 					new object[] { objEvent.EventType, objEvent.HighThreshold, objEvent.LowThreshold, objEvent.Deadband, objEvent.Alarm });
+				// An event keeps the tracker's own ignore list, which skips IsDirty.
+				objEvent.AcceptChanges();
+				Assert.DoesNotContain("Threshold", objEvent.GetModifiedProperties());
+				objEvent.Threshold = 20;
+				Assert.Contains("Threshold", objEvent.GetModifiedProperties());
 
 				Assert.False(objLoaded.IsDirty);
 				objLoaded.Notes = "Moved";
@@ -65,6 +70,14 @@ namespace DeltaSeries.Tests
 				objLoaded.RejectChanges();
 				Assert.Equal("Valve chamber", objLoaded.Notes);
 				Assert.False(objLoaded.IsDirty);
+				objLoaded.SiteID = null;
+				Assert.Equal(new[] { "SiteID" }, objLoaded.GetModifiedProperties());
+
+				// Channels removed from the configuration are removed from the file too.
+				objLoaded.Channels.Clear();
+				File.WriteAllText(objLoaded.FileName, objLoaded.GetXMLData());
+				Assert.True(objLoaded.LoadXMLData(objLoaded.FileName));
+				Assert.Empty(objLoaded.Channels);
 			}
 			finally
 			{

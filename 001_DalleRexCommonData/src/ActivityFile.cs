@@ -158,13 +158,17 @@ namespace DalleRex.CommonData
 		/// </summary>
 		public void DeleteLog()
 		{
-			if (!this.SectionExists(ActivityFile.strSECTION))
-                this.m_objConfigXmlElement.AppendChild(this.CreateElement(ActivityFile.strSECTION));
+			// Takes the same lock as SaveLog, so a clear never interleaves with an append.
+			lock (this.m_objConfigXmlElement)
+			{
+				if (!this.SectionExists(ActivityFile.strSECTION))
+                    this.m_objConfigXmlElement.AppendChild(this.CreateElement(ActivityFile.strSECTION));
 
-			XmlElement xmlRootElement = GetXMLElement(ActivityFile.strSECTION);
-			xmlRootElement.RemoveAll();
-			SetXMLElement(xmlRootElement);
-            this.Logs.Clear();
+				XmlElement xmlRootElement = GetXMLElement(ActivityFile.strSECTION);
+				xmlRootElement.RemoveAll();
+				SetXMLElement(xmlRootElement);
+                this.Logs.Clear();
+			}
 		}
 
 		#endregion Public Methods

@@ -399,11 +399,11 @@ namespace DalleRex.CommonData
 
 		public void AppendCalibrationPoints(ref DataTable dtCalibrationPoints)
 		{
-			// Rows with bIsFlow equal to 1 add a flow/level pair; all other rows add
-			// pressure/level. The cast to int throws if the column is DBNull or another type.
+			// Rows with bIsFlow equal to 1 add a flow/level pair; all other rows, including those
+			// whose bIsFlow is DBNull, add pressure/level.
 			for (int i = 0; i < dtCalibrationPoints.Rows.Count; i++)
 			{
-				if ((int)dtCalibrationPoints.Rows[i]["bIsFlow"] == 1)
+				if (dtCalibrationPoints.Rows[i]["bIsFlow"] as int? == 1)
 				{	
 					appendCalibrationPointsDepth(
 						             dtCalibrationPoints.Rows[i]["FLOW"].ToString(),
@@ -431,8 +431,8 @@ namespace DalleRex.CommonData
 			#region populate zero and full points
 			if (dsCRChannel.Tables.Count > 0)
 			{
-				// Fetches the table again only to count its rows.
-				iCPCount = Database.objDbCommonData.GetOneDataSetTable("CRChannel").Tables[0].Rows.Count;
+				// Counts the rows of the table in hand, so rows added by an earlier call count too.
+				iCPCount = dsCRChannel.Tables[0].Rows.Count;
 			}
 			else
 			{
@@ -443,10 +443,10 @@ namespace DalleRex.CommonData
 			DataRow dr = dsCRChannel.Tables["CRChannel"].NewRow();
 
 			// An empty table gets a zero row with every column set; otherwise only the flow or
-			// pressure column is zeroed. Both rows use id 0.
+			// pressure column is zeroed. The zero row takes the id after the existing rows.
 			if (iCPCount == 0)
 			{       
-				dr["id"]       = 0;
+				dr["id"]       = iCPCount + 1;
 				dr["LEVEL"]    = 0;
 				dr["PRESSURE"] = 0;
 				// A non-flow point stores DBNull, not 0, in bIsFlow.
@@ -464,15 +464,15 @@ namespace DalleRex.CommonData
 				{
 					dr["PRESSURE"] = 0;
 				}
-				dr["id"]      = 0;
+				dr["id"]      = iCPCount + 1;
 				dr["LEVEL"]   = 0;
 				dr["bIsFlow"] = bIsFlow ? (object)1 : DBNull.Value;
 				dsCRChannel.Tables["CRChannel"].Rows.Add(dr);	
 			}
 			dr = dsCRChannel.Tables["CRChannel"].NewRow();
-			// The second row's id is a fresh row count plus one, for example 3 existing rows give
-			// id 4.
-			iCPCount = Database.objDbCommonData.GetOneDataSetTable("CRChannel").Tables[0].Rows.Count;
+			// The second row's id is the row count, zero row included, plus one; for example 3
+			// existing rows give ids 4 and 5.
+			iCPCount = dsCRChannel.Tables["CRChannel"].Rows.Count;
 			dr["id"] = iCPCount + 1;
 			dr["LEVEL"] = sFull;
 			if (bIsFlow)

@@ -32,9 +32,8 @@ namespace DalleRex.CommonData
 		}
 		public	long		ConfiguredDataIntervalTicks
 		{
-			// Multiplies DataInterval by 10,000,000 ticks per second, so DataInterval must be a
-			// number of seconds here, for example 900 s gives 9,000,000,000 ticks.
-			get{return (long)(this.Lgfx.DataInterval * 10000000);}
+			// DataInterval is a TimeSpan, as the setter stores it, so its ticks are returned.
+			get{return this.Lgfx.DataInterval.Ticks;}
 			// The setter writes through lgfx while the getter reads Lgfx.
 			set{lgfx.DataInterval = TimeSpan.FromTicks(value);}
 		}

@@ -12,14 +12,14 @@ namespace DalleRex.CommonData
 
         #region Extensions and command extensions...
         /// <summary>
-        /// FileInfo.Extension includes the dot, so these dot-less lists never match what AddNext
-        /// passes.
+        /// FileInfo.Extension includes the dot, so the lists that AddNext checks hold dotted
+        /// entries.
         /// </summary>
-        private bool CommandExtension(string extension) { return new[] { "apV" }.Contains(extension); }
+        private bool CommandExtension(string extension) { return new[] { ".apV" }.Contains(extension); }
 
         private bool EventExtension(string extension) { return new[] { "Z" }.Contains(extension); }
 
-        private bool DataCollector(string extension) { return new[] { "#", "$" }.Contains(extension); }
+        private bool DataCollector(string extension) { return new[] { ".#", ".$" }.Contains(extension); }
 
         private bool SaveFileExtension(string extension)
         {
@@ -80,7 +80,7 @@ namespace DalleRex.CommonData
                 // with the same extension replaces the earlier entry.
                 if (this.IsDataCollector(fi.Extension) || this.IsEventExtension(fi.Extension))
                 {
-                    this.m_extensionn_name = fi.Extension.Remove(0, 1);
+                    this.m_extensionn_name = fi.Extension.TrimStart('.');
                     ExtensionEvent ext_event = new ExtensionEvent();
                     ext_event.e = m_extensionn_name;
                     ext_event.fileType = "EventExt";
@@ -90,7 +90,7 @@ namespace DalleRex.CommonData
                 {
                     if (this.CommandExtension(fi.Extension))
                     {
-                        this.m_extensionn_name = fi.Extension.Remove(0, 1);
+                        this.m_extensionn_name = fi.Extension.TrimStart('.');
                         ExtensionCommands ext_command = new ExtensionCommands();
                         ext_command.e = m_extensionn_name;
                         ext_command.fileType = "CommandExt";
@@ -98,7 +98,7 @@ namespace DalleRex.CommonData
                     }
                     else
                     {
-                        this.m_extensionn_name = fi.Extension.Remove(0, 1);
+                        this.m_extensionn_name = fi.Extension.TrimStart('.');
                         ExtensionComFile ext_com = new ExtensionComFile();
                         ext_com.e = this.m_extensionn_name;
                         ext_com.fileType = "ComExt";

@@ -461,12 +461,11 @@ namespace DalleRex.CommonData
           //NamespaceURI is an empty string under .Net 1.0, so read the attribute
           if (strNS.Length == 0 && objXMLNodeList[0].Attributes.Count > 0)
           {
-            // The missing-attribute message passed here is the no-site-name text, so a header
-            // without xmlns reports that error.
+            // A header without xmlns is reported as not being a configuration file.
             strNS = GetXMLAttributeString(
               objXMLNodeList[0],
               "xmlns",
-              commonDataResourceManager.GetString("srNoSiteNameFoundForSite")
+              commonDataResourceManager.GetString("srNotADalleRexConfigFile")
               );
           }
           // The version is the text after the namespace root and its separator. For example, a
@@ -660,16 +659,16 @@ namespace DalleRex.CommonData
       string strXML = "";
       m_objXMLDocument = new XmlDocument();
       m_objXMLDocument.XmlResolver = null;
-      // Saving starts from the existing file when there is one, so elements and attributes this
-      // class does not write are kept.
-      if (File.Exists(m_strFileName))
-      {
-        XMLDocument.Load(m_strFileName);
-      }
       CultureInfo objCI = Thread.CurrentThread.CurrentCulture;
       Thread.CurrentThread.CurrentCulture = new CultureInfo(DEFAULT_CULTURE);
       try
       {
+        // Saving starts from the existing file when there is one, so elements and attributes this
+        // class does not write are kept.
+        if (File.Exists(m_strFileName))
+        {
+          XMLDocument.Load(m_strFileName);
+        }
         XmlElement objHeaderElement = XMLDocument.DocumentElement;
         if (objHeaderElement == null)
         {
@@ -735,9 +734,9 @@ namespace DalleRex.CommonData
         {
           doclist = objLoggerConfigElement.GetElementsByTagName(GetCustomSectionName());
           //Bug 863: now we check the result and create a new element if one does not exist
-					if (doclist.Count == 0)
+					if (objLoggerConfigElement[GetCustomSectionName()] == null)
 					{
-						// Ensures there is at least one element with the custom section name, so
+						// Ensures there is a direct child with the custom section name, so
 						// the loop below can find one to rewrite.
 						objLoggerConfigElement.AppendChild(objLoggerConfigElement.OwnerDocument.CreateElement(GetCustomSectionName()));
             doclist = objLoggerConfigElement.GetElementsByTagName(GetCustomSectionName());
@@ -774,7 +773,7 @@ namespace DalleRex.CommonData
         objVirtualSiteConfigElement.SetAttribute("HasVirtualSite",m_blnHasVirtualSite.ToString());
 
         //dynamically alter the Channel sub-section
-        if(Channels.Count > 0)
+        if(Channels.Count > 0 || objLoggerConfigElement.GetElementsByTagName(XML_CHANNELS_SECTION).Count > 0)
         {
           XmlNodeList objXMLChannelsList = objLoggerConfigElement.GetElementsByTagName(XML_CHANNELS_SECTION);
           XmlElement objChannelListElement = null;

@@ -456,7 +456,7 @@ namespace DalleRex.CommonData
         /// </summary>
         public static Dictionary<string, string> LoadProperties(XmlDocument doc, string sectionName, bool bAttributes) {
             List<Dictionary<string, string>> list = BaseLoadProperties(doc, sectionName, bAttributes);
-            if (list == null) {
+            if (list == null || list.Count == 0) {
                 return null;
             }
             return list[0];
@@ -638,9 +638,11 @@ namespace DalleRex.CommonData
             BasePWObject pwObjectX = (x as TreeNode).Tag as BasePWObject;
             BasePWObject pwObjectY = (y as TreeNode).Tag as BasePWObject;
 
-            // A node without a data object sorts before the other, even when both lack one.
-            if ((null == pwObjectY) || (null == pwObjectX))
-                return -1;
+            // A node without a data object sorts before one with it; two without are equal.
+            if (null == pwObjectX)
+                return (null == pwObjectY) ? 0 : -1;
+            if (null == pwObjectY)
+                return 1;
 
             if (pwObjectX.DataObjectType < pwObjectY.DataObjectType)
                 return -1;

@@ -13,9 +13,10 @@ namespace DalleRex.CommonData
 	{
 		private GenericDictionary m_objProperyChanges = new GenericDictionary();
 		/// <summary>
-		/// Names listed here are skipped by the snapshot, the dirty check and the rollback.
+		/// Names listed here are skipped by the snapshot, the dirty check and the rollback. IsDirty
+		/// is listed from the start, since reading it runs the dirty check itself.
 		/// </summary>
-		protected string[] m_arPropertiesToIgnore = new string[]{};
+		protected string[] m_arPropertiesToIgnore = new string[]{"IsDirty"};
 		public PropertyChangeTracker()
 		{
 		}
@@ -65,8 +66,8 @@ namespace DalleRex.CommonData
 				if (!IsIgnoredProperty(prop.Name))
 				{
 					object val = m_objProperyChanges[prop.Name];
-					// A property whose value is null throws here on ToString.
-					if (val == null || prop.GetValue(this,null).ToString() != val.ToString())
+					// A property whose value is now null counts as modified.
+					if (val == null || prop.GetValue(this,null)?.ToString() != val.ToString())
 					{
 						retList.Add(prop.Name);
 					}

@@ -29,7 +29,7 @@ namespace DalleRex.CommonData
 		public	long		ConfiguredDataIntervalTicks
 		{
 			// Get and set ignores defaults at LD level
-			get{return (long)(this.Lgfx.DataInterval * 10000000);}
+			get{return this.Lgfx.DataInterval.Ticks;}
 			set{lgfx.DataInterval = TimeSpan.FromTicks(value);}
 		}
 

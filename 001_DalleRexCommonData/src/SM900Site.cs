@@ -25,7 +25,7 @@ namespace DalleRex.CommonData
 		public	long		ConfiguredDataIntervalTicks
 		{
 			// Get and set ignores defaults
-			get{return (long)(this.Lgfx.DataInterval * 10000000);}
+			get{return this.Lgfx.DataInterval.Ticks;}
 			set{lgfx.DataInterval = TimeSpan.FromTicks(value);}
 		}
 		#endregion

@@ -55,8 +55,8 @@ namespace DalleRex.CommonData
 
         /// <summary>
         /// Before adding, every queued item is compared with Equals, so each Put costs time in
-        /// proportion to the queue length. A null message throws here, because Equals is called on
-        /// each item.
+        /// proportion to the queue length. The static Equals also compares a queued null item
+        /// without throwing.
         /// </summary>
         public void Put(T message)
         {
@@ -67,7 +67,7 @@ namespace DalleRex.CommonData
             System.Threading.Monitor.Enter(m_Queue);
             foreach (T msg in m_Queue)
             {
-                if (msg.Equals(message))
+                if (Equals(msg, message))
                 {
                     // The message is already in the Queue
                     System.Threading.Monitor.Exit(m_Queue);
