@@ -58,9 +58,10 @@ namespace DeltaSeries.Tests
 				EventConfig objEvent = objFunctionLoaded.Events.Item(0);
 				Assert.Equal(new object[] { EventSetupType.OutsideThresholds, 12.5, 1.25, 0.5, true },
 					new object[] { objEvent.EventType, objEvent.HighThreshold, objEvent.LowThreshold, objEvent.Deadband, objEvent.Alarm });
-				// An event keeps the tracker's own ignore list, which skips IsDirty.
+				// An event keeps the tracker's own ignore list, which skips IsDirty; its null
+				// properties stay unchanged.
 				objEvent.AcceptChanges();
-				Assert.DoesNotContain("Threshold", objEvent.GetModifiedProperties());
+				Assert.False(objEvent.IsDirty);
 				objEvent.Threshold = 20;
 				Assert.Contains("Threshold", objEvent.GetModifiedProperties());
 
@@ -73,7 +74,13 @@ namespace DeltaSeries.Tests
 				objLoaded.SiteID = null;
 				Assert.Equal(new[] { "SiteID" }, objLoaded.GetModifiedProperties());
 
-				// Channels removed from the configuration are removed from the file too.
+				// Logging functions and channels removed from the configuration are removed from
+				// the file too.
+				objLoaded.GetChannelConfig("d1a").LoggingFunctions.Clear();
+				File.WriteAllText(objLoaded.FileName, objLoaded.GetXMLData());
+				LoggerConfig objReloaded = new LoggerConfig();
+				Assert.True(objReloaded.LoadXMLData(objLoaded.FileName));
+				Assert.Empty(objReloaded.GetChannelConfig("d1a").LoggingFunctions);
 				objLoaded.Channels.Clear();
 				File.WriteAllText(objLoaded.FileName, objLoaded.GetXMLData());
 				Assert.True(objLoaded.LoadXMLData(objLoaded.FileName));

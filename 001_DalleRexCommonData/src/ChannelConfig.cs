@@ -385,7 +385,7 @@ namespace DalleRex.CommonData
 					objChannelXmlElement.RemoveChild(objCustomXmlSection);
 				}
 			}
-			if (LoggingFunctions.Count > 0)
+			if (LoggingFunctions.Count > 0 || objChannelXmlElement.GetElementsByTagName(XML_LOGGING_FUNCTIONS_SECTION).Count > 0)
 			{
 				XmlNodeList xnlLoggingFunctions = objChannelXmlElement.GetElementsByTagName(XML_LOGGING_FUNCTIONS_SECTION);
 				XmlElement objLoggingFunctionsXmlElement = null;
@@ -454,8 +454,8 @@ namespace DalleRex.CommonData
 					}
 				}
 				// A newly created LoggingFunctions container is attached only after it has been
-				// filled. When the list is empty, any existing LoggingFunctions XML is left
-				// untouched.
+				// filled. When the list is empty, the existing LoggingFunction elements are
+				// removed above.
 				if (blnAppendLoggingFunctions)
 				{
 					objChannelXmlElement.AppendChild(objLoggingFunctionsXmlElement);

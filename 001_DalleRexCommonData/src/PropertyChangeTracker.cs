@@ -66,8 +66,9 @@ namespace DalleRex.CommonData
 				if (!IsIgnoredProperty(prop.Name))
 				{
 					object val = m_objProperyChanges[prop.Name];
-					// A property whose value is now null counts as modified.
-					if (val == null || prop.GetValue(this,null)?.ToString() != val.ToString())
+					// A property whose value is now null counts as modified, unless its snapshot was
+					// null too.
+					if (val == null ? !m_objProperyChanges.ContainsKey(prop.Name) || prop.GetValue(this,null) != null : prop.GetValue(this,null)?.ToString() != val.ToString())
 					{
 						retList.Add(prop.Name);
 					}
