@@ -302,6 +302,7 @@ namespace DeltaSeries.Tests
             digital.Alarm.AlarmFunction.HighThreshold.Value = 5f;
             digital.Alarm.AlarmDescriptions.HighStateDescription = "Over";
             digital.EventConfigSubChannelB.EventValue.Value = 3;
+            digital.ExtendedEventConfigurationA.SMSMessageType.Value = MessageTypeCode.PrimaryEvent;
             analogue.AnalogueCommand.UserOffset.Value = 0.25f;
             analogue.Alarm.AlarmProfiles[1].ProfileValues.First().Value = Float21.FromFloat(4.5f);
             analogue.ADDFileCommand.MinimumDepth = 0.5f;
@@ -328,6 +329,16 @@ namespace DeltaSeries.Tests
             loaded.ControlOutputs.RemoveAt(1);
             Assert.True(loaded.LoadXMLData(doc));
             Assert.Equal(new[] { 1, 2 }, loaded.ControlOutputs.Select(o => o.Index));
+
+            // A serial channel keeps its messaging flag.
+            config = NewConfig("XiLog+ 2W", AnalogueChannelCapability.Internal);
+            ((DopplerSensorCommand)config.GetSerialChannel().Configuration).MessagingEnabled.Value = true;
+            doc.LoadXml(config.GetXMLData());
+            Assert.True(loaded.LoadXMLData(doc));
+            Assert.True(((DopplerSensorCommand)loaded.GetSerialChannel().Configuration).MessagingEnabled.Value);
+            // A channel config not yet loaded, with no channel, is saved with the rest.
+            ((LoggerConfig)config).Channels.Add(new DeltaChannelConfig(config));
+            Assert.Contains("Pump Station", config.GetXMLData());
         }
 
         [Fact]

@@ -80,6 +80,11 @@ namespace DeltaSeries.Tests
             Assert.Same(config, fromConfig.Config);
             Assert.Same(created, m_Manager.FindCachedLogger("33333"));
             Assert.Equal(new[] { created, fromConfig }, m_Manager.Loggers);
+            // The cache is searched while another thread adds loggers.
+            var adding = new Thread(() => { for (var i = 0; i < 300; i++) m_Manager.CreateNewLogger(new DeltaConfig()); });
+            adding.Start();
+            while (adding.IsAlive)
+                Assert.Null(m_Manager.FindCachedLogger("99999"));
 
             Assert.Null(m_Manager.CheckForLoggerConflicts(new NewLoggerArguments()));
             m_Manager.CheckLoggerConflicts += (s, e) => e.Response = new DeltaSaveResponseArgs(DeltaSaveResponse.SerialNumberExists);
@@ -106,9 +111,18 @@ namespace DeltaSeries.Tests
 
             Assert.True(logger.SendCommand(logger.Config.LoggerInformation, errors));
             Assert.Equal("44444", logger.Config.SerialNumber);
+            // A Stop while no command waits leaves the next command to wait for its own reply, here a slow one.
+            var answer = device.Responder;
+            device.Responder = text => { Thread.Sleep(100); return answer(text); };
+            logger.Stop();
             Assert.True(logger.SendCommand(logger.Config.Name, errors, null, CommandFormat.GetFormat));
             Assert.Equal("Reservoir", logger.Config.SiteName);
+            // A packet that comes right after the reply, here an alarm, leaves the reply matched.
+            device.Responder = text => { if (text == "#NAME") device.SendAsync("#ALARM"); return text == "#ALARM" ? "dALARM=1,0201" : answer(text); };
+            for (var i = 0; i < 50; i++)
+                Assert.True(logger.SendCommand(logger.Config.Name, errors, null, CommandFormat.GetFormat));
             device.Responder = text => text == "#NAME" ? "dERR=NAME,4" : null;
+            Assert.False(logger.SendCommand(logger.Config.Name, CommandFormat.GetFormat).Success);
             Assert.False(logger.SendCommand(logger.Config.Name, errors, null, CommandFormat.GetFormat, CommunicationMethod.Auto));
             Assert.False(logger.SendCommand(logger.Config.HostBlock, errors));
             Assert.Equal(ErrorCode.NameInvalid, Assert.IsType<LoggerErrorReport>(errors[0]).ErrorCommand.ErrorType.Value);
@@ -246,6 +260,8 @@ namespace DeltaSeries.Tests
 
             Assert.False(logger.CheckFileExists(@"\DATA\LOG1.CSV", "LOG1.CSV"));
             Assert.False(logger.ReadFile(@"\DATA\MISSING.TXT", out read));
+            Assert.False(logger.WriteFile(new MemoryStream(new byte[40]), @"\DATA\COPY.TXT"));
+            // The device is closed now: nothing is sent, so the write fails.
             Assert.False(logger.WriteFile(new MemoryStream(new byte[40]), @"\DATA\COPY.TXT"));
         }
 

@@ -65,24 +65,28 @@ namespace Valmebex.Logger.DeltaSeries
             }
             else if (foundError.Parse(response) && Command.VerifyPrefix(foundError.ErrorPrefix.ToString().ToLower()))
             {
-                m_Errors.Add(new LoggerErrorReport(foundError.ErrorPrefix.Value, CommandAsSent, foundError));
+                // The lock is the one the timer callback holds to add its timeout error.
+                lock (timerPadlock)
+                    m_Errors.Add(new LoggerErrorReport(foundError.ErrorPrefix.Value, CommandAsSent, foundError));
                 responseHandled = true;
             }
 
             if (!(formaterror is ValidCommandReport) && formaterror != null)
-                m_Errors.Add(formaterror);
+                lock (timerPadlock)
+                    m_Errors.Add(formaterror);
 
             if (responseHandled)
             {
-                // The status is set before the timer is stopped. A callback already running then
-                // sees ResponseReceived and adds no timeout error.
+                // The status is set before the timer is stopped and released. A callback already
+                // running then sees ResponseReceived and adds no timeout error.
                 ResponseStatus = ResponseState.ResponseReceived;
                 resetEvent.Set();
                 lock (timerPadlock)
                 {
                     if (m_Timer != null)
                     {
-                        m_Timer.Change(Timeout.Infinite, Timeout.Infinite);
+                        m_Timer.Dispose();
+                        m_Timer = null;
                     }
                 }
                 // Raised with null event args, after Wait has already been released.
@@ -122,7 +126,7 @@ namespace Valmebex.Logger.DeltaSeries
 
         /// <summary>
         /// Restarts the full original duration, not the remaining time. It does nothing once the
-        /// timer has fired.
+        /// timer has fired or a reply has been handled.
         /// </summary>
         public void ResetTimer()
         {
@@ -167,7 +171,10 @@ namespace Valmebex.Logger.DeltaSeries
                     ResponseStatus = ResponseState.TimedOut;
                     TimeOutOccured();
                 }
-                // Cleared so that a later ResetTimer cannot rearm a timer that has already fired.
+                // Released and cleared so that a later ResetTimer cannot rearm a timer that has
+                // already fired.
+                if (m_Timer != null)
+                    m_Timer.Dispose();
                 m_Timer = null;
             }
         }

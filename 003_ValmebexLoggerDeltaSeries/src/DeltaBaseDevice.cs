@@ -63,6 +63,9 @@ namespace Valmebex.Logger.DeltaSeries
                 // shared with the response handler.
                 lock (SendCommandLock) {
                     var text = command.ToString(format);
+                    // A signal left by a Stop while idle, or by a reply after a timeout, belongs to
+                    // no command now.
+                    m_ResponseSignal.Reset();
                     // Must be set before sending so a fast reply finds a waiting command to match
                     // against.
                     m_WaitingCommand = new CommandResponse {Command = command};
@@ -82,7 +85,8 @@ namespace Valmebex.Logger.DeltaSeries
                         }
                         else
                         {
-                            returnVal = new DeltaResult<EventReport>(m_WaitingCommand.GotMatchingResponse);
+                            // An error reply or a reply that does not parse is a failed command.
+                            returnVal = new DeltaResult<EventReport>(m_WaitingCommand.Result == null || m_WaitingCommand.Result is ValidCommandReport);
                             returnVal.Result = m_WaitingCommand.Result;
                         }
                         // Cleared so late replies arriving after a timeout are ignored by the
@@ -158,11 +162,11 @@ namespace Valmebex.Logger.DeltaSeries
         {
             lock (waitCommandLock)
             {
-                if (m_WaitingCommand != null) {
+                // Once matched, the command takes no more packets, so an unrelated packet after the
+                // match cannot undo it before the sender reads it.
+                if (m_WaitingCommand != null && !m_WaitingCommand.GotMatchingResponse) {
                     var error = new Error("#", "d");
                     CommandFormatErrorReport formatError = null;
-                    // Each incoming packet resets the match flag, so an unrelated packet after a
-                    // match can undo it before the sender reads it.
                     m_WaitingCommand.GotMatchingResponse = false;
                     if (error.Parse(e.Data))
                     {

@@ -154,15 +154,14 @@ namespace Valmebex.Logger.DeltaSeries
             // save.
             BuildLoggingFunctions();
 
-            objChannelConfigElement.SetAttribute("CustomName", m_channel.CustomName);
             // The Alarm element is appended before any type-specific or ShadowChannel element.
             // LoadChannelXML relies on this order to find the channel's own alarm first.
             XmlElement elementAlarm = objChannelConfigElement.AppendChild(XMLDocument.CreateElement("Alarm")) as XmlElement;
 
-            // m_channel is already dereferenced above, so this check does not protect the
-            // CustomName line.
+            // A config with no channel yet, not loaded, saves nothing of a channel.
             if (m_channel != null)
             {
+                objChannelConfigElement.SetAttribute("CustomName", m_channel.CustomName);
                 SaveAlarm(elementAlarm, m_channel.Alarm);
                 
                 // Serial channels carry both the Digital and Serial flags, so plain Digital is
@@ -209,6 +208,9 @@ namespace Valmebex.Logger.DeltaSeries
                     // belongs to the same document it is appended to.
                     XmlElement elementShadow = elementAlarm.OwnerDocument.CreateElement("ShadowChannel");
                     shadowChannelConfig.GetXMLData(elementShadow);
+                    // The temporary config stops following the shadow channel's description.
+                    if (shadowChannelConfig.IsAnalogue)
+                        (shadowChannelConfig.Channel as AnalogueChannel).AnalogueCommand.ChannelDescriptionEnum.ValueChanged -= shadowChannelConfig.ChannelDescriptionEnum_ValueChanged;
                     objChannelConfigElement.AppendChild(elementShadow);
                 }
             }
@@ -431,6 +433,7 @@ namespace Valmebex.Logger.DeltaSeries
         {
             XmlElement elementSerialChannel = objChannelConfigElement.AppendChild(XMLDocument.CreateElement("SerialChannel")) as XmlElement;
             elementSerialChannel.SetAttribute("Enabled", ((DopplerSensorCommand)m_channel.Configuration).Enabled.ToString());
+            elementSerialChannel.SetAttribute("MessagingEnabled", ((DopplerSensorCommand)m_channel.Configuration).MessagingEnabled.ToString());
             elementSerialChannel.SetAttribute("SensorType", ((DopplerSensorCommand)m_channel.Configuration).SensorType.ToString());
             elementSerialChannel.SetAttribute("DepthSourceFlag", ((DopplerSensorCommand)m_channel.Configuration).DepthSourceFlag.ToString());
             elementSerialChannel.SetAttribute("DepthDataChannel", ((DopplerSensorCommand)m_channel.Configuration).DepthDataChannel.ToString());
@@ -803,6 +806,7 @@ namespace Valmebex.Logger.DeltaSeries
             eventConfig.CalibrationFactor.Value = GetXMLAttributeFloat(extendedEventElement, "Calibration", string.Empty);
             eventConfig.RateLoggingEnumerator.RateOfLogging = (RateLoggingEnum)GetXMLAttributeInt(extendedEventElement, "RateOfLogging", string.Empty);
             eventConfig.SensorIndex.Value = GetXMLAttributeByte(extendedEventElement, "SensorIndex", string.Empty);
+            eventConfig.SMSMessageType.Value = (MessageTypeCode)GetXMLAttributeInt(extendedEventElement, "SMSMessageType", string.Empty);
             eventConfig.DataType.Value = (LoggingFunctionEnum)GetXMLAttributeInt(extendedEventElement, "DataType", string.Empty);
             eventConfig.PerEventUnits.Value = (DataUnitsEnum)GetXMLAttributeInt(extendedEventElement, "PerEventUnits", string.Empty);
             eventConfig.LoggingUnits.Value = (DataUnitsEnum)GetXMLAttributeInt(extendedEventElement, "LoggingUnits", string.Empty);

@@ -1004,7 +1004,7 @@ namespace Valmebex.Logger.DeltaSeries
             tempList.Add(LoggerDescription);
 
             tempList.Add(ReportingResources.FirmwareVersion);
-            tempList.Add(HardwareVersion);
+            tempList.Add(SoftwareVersion);
             tempList.Add(ReportingResources.NumAnalogChannels);
             tempList.Add(AnalogueChannels.Length.ToString());
             tempList.Add(ReportingResources.NumDigitalChannels);

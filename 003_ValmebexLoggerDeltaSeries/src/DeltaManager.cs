@@ -287,12 +287,13 @@ namespace Valmebex.Logger.DeltaSeries
         }
 
         /// <summary>
-        /// Returns the first logger whose config serial matches, or null when none does.
+        /// Returns the first logger whose config serial matches, or null when none does. It
+        /// searches a snapshot of the cache, taken under the lock.
         /// </summary>
         public DeltaLogger FindCachedLogger(string a_strSerialNumber)
         {
             DeltaLogger match = null;
-            foreach (DeltaLogger dl in this.m_Loggers)
+            foreach (DeltaLogger dl in this.Loggers)
             {
                 if (dl.Config.SerialNumber == a_strSerialNumber)
                 {

@@ -84,10 +84,10 @@ namespace Valmebex.Logger.DeltaSeries.Additions
                     flowUnits = DataUnitsEnum.AcreFeetPerSec;
                     break;
                 case DataUnitsEnum.USGallons:
-                    flowUnits = DataUnitsEnum.AcreInchesPerSec;
+                    flowUnits = DataUnitsEnum.USGallonsPerSec;
                     break;
                 case DataUnitsEnum.ImperialGallons:
-                    flowUnits = DataUnitsEnum.CubicFeetPerSec;
+                    flowUnits = DataUnitsEnum.ImperialGallonsPerSec;
                     break;
             }
             return flowUnits;

@@ -97,9 +97,10 @@ namespace Valmebex.Logger.DeltaSeries.Commands
                     }
                 }
             }
-            // Parsing reports success even when neither layout matches, leaving URL and Port
-            // unchanged.
-            return true;
+            // Parsing fails when the reply is not this file's or neither layout matches, leaving
+            // URL and Port unchanged.
+            error = new InvalidFormatErrorReport(strCommand, this);
+            return false;
         }
 
         public string FilePath

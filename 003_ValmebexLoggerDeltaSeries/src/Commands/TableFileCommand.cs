@@ -82,7 +82,8 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             // line endings.
             string[] lines = content.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             ParseLines(lines);
-			return true;
+			// Content too short for ParseLines leaves the table as it was, and the read fails.
+			return lines.Length > 3;
 		}
 
 
