@@ -130,8 +130,9 @@ namespace Valmebex.Logger.DeltaSeries
                 buff.Append(line).Append("\r\n");
             }
             fileContent = USBDevice.Encoding.GetBytes(buff.ToString());
-            // An error reply, such as for a missing file, is a failed read.
-            return response.Success && !(response.Result is LoggerErrorReport);
+            // An error reply, such as for a missing file, is a failed read: SendCommand reports it
+            // as a failure.
+            return response.Success;
         }
 
         public IFileTransferTask WriteFileAsync(FileBase fileCommand) {
@@ -167,7 +168,6 @@ namespace Valmebex.Logger.DeltaSeries
                 if (m_WaitingCommand != null && !m_WaitingCommand.GotMatchingResponse) {
                     var error = new Error("#", "d");
                     CommandFormatErrorReport formatError = null;
-                    m_WaitingCommand.GotMatchingResponse = false;
                     if (error.Parse(e.Data))
                     {
                         // An error reply only counts when its prefix matches the pending command;
