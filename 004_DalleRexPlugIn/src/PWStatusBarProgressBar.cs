@@ -220,14 +220,14 @@ namespace DalleRex.PlugIn
 			// The bar is 100 px wide and ends 2 px inside the panel's right edge. With X 300 and
 			// width 104, X becomes 302; a 56 px button moves it 58 px left, to 244.
 			Rectangle objRectangle = Bounds;
-			objRectangle.X += Bounds.Width - 100 - 2;
+			objRectangle.X += Bounds.Width - 100 - PROGRESS_BAR_GAP;
 			objRectangle.Width = 100;
 			if (this.HasAbortButton)
 			{
-				objRectangle.X -= (m_btnAbort.Width + 2);
+				objRectangle.X -= (m_btnAbort.Width + PROGRESS_BAR_GAP);
 				// The button's position is measured from the parent's right edge, not from the
 				// panel bounds.
-				m_btnAbort.Left = objStatusBarPanel.Parent.Width - (m_btnAbort.Width + 2);
+				m_btnAbort.Left = objStatusBarPanel.Parent.Width - (m_btnAbort.Width + PROGRESS_BAR_GAP);
 			}
             
             m_ProgressBar.Bounds = objRectangle;
