@@ -52,21 +52,16 @@ namespace DalleRex.PlugIn
                 // The list is cleared before the host call, so a failed build leaves it empty or
                 // partly filled.
                 this.Clear();
-                PlugCmd objCmd = new PlugCmd(aobjPlug, astrGroup, astrCmd, null);
 
-                if (aobjHost.ExecuteReturn(objCmd, out alRetList))
+                if (aobjHost.ExecuteReturn(new PlugCmd(aobjPlug, astrGroup, astrCmd, null), out alRetList))
                 {
                     foreach (PlugCmd objPlugCmd in alRetList)
                     {
                         if (objPlugCmd.ArgOut != null)
                         {
-                            ArrayList alSelect = (ArrayList)objPlugCmd.ArgOut;
-
-                            foreach (FileSelectInfo objInfo in alSelect)
+                            foreach (FileSelectInfo objInfo in (ArrayList)objPlugCmd.ArgOut)
                             {
-                                NativeItem objItem = new NativeItem(objInfo, objPlugCmd.DestPlug);
-
-                                this.Add(objItem);
+                                this.Add(new NativeItem(objInfo, objPlugCmd.DestPlug));
                             }
                         }
                     }
