@@ -227,7 +227,7 @@ namespace DalleRex.PlugIn
 				objRectangle.X -= (m_btnAbort.Width + PROGRESS_BAR_GAP);
 				// The button's position is measured from the parent's right edge, not from the
 				// panel bounds.
-				m_btnAbort.Left = objStatusBarPanel.Parent.Width - (m_btnAbort.Width + PROGRESS_BAR_GAP);
+				m_btnAbort.Left = objStatusBarPanel.Parent.Width - (m_btnAbort.Width + 2);
 			}
             
             m_ProgressBar.Bounds = objRectangle;
