@@ -17,7 +17,7 @@ namespace DalleRex.CommonData
         public event LogAddedHandler LogAdded;
 
         #region Private Members
-        private DalleRex.CommonLib.LanguageConversion XmlConvert = new LanguageConversion();
+        private DalleRex.CommonLib.LanguageConversion lcConversion = new LanguageConversion();
 
         private static ActivityFile m_Instance;
         private List<ModemActivityLog> Logs = new List<ModemActivityLog>();
@@ -70,7 +70,7 @@ namespace DalleRex.CommonData
                         {
                             // Dates are parsed with the same format used when saving, so both must
                             // stay in step.
-                            DateTime when = DateTime.Parse(e.GetAttribute("Date"), this.XmlConvert.DateTimeFormat);
+                            DateTime when = DateTime.Parse(e.GetAttribute("Date"), this.lcConversion.DateTimeFormat);
                             String site = e.GetAttribute("Site");
                             String number = e.GetAttribute("Phone");
                             // Each Log element must hold an Information child with a Type that
@@ -123,7 +123,7 @@ namespace DalleRex.CommonData
                     XmlElement xmlLog = xmlRootElement.AppendChild(this.CreateElement(ActivityFile.strLog)) as XmlElement;
                     XmlAttribute xmlAttribute = this.CreateAttribute("Date");
                     DateTime date = DateTime.Now;
-                    xmlAttribute.Value = date.ToString(this.XmlConvert.DateTimeFormat);
+                    xmlAttribute.Value = date.ToString(this.lcConversion.DateTimeFormat);
                     xmlLog.Attributes.Append(xmlAttribute);
                     xmlAttribute = this.CreateAttribute("Site");
                     xmlAttribute.Value = a_strSiteName;

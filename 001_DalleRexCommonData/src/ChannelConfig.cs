@@ -402,9 +402,9 @@ namespace DalleRex.CommonData
 					// configured function are removed. Matching elements are kept and updated in
 					// place, so attributes and children that this class does not write survive a
 					// save.
-					XmlNodeList xnlEvents = objLoggingFunctionsXmlElement.GetElementsByTagName(XML_LOGGING_FUNCTION_SECTION);
+					XmlNodeList xnlExistingLoggingFunctions = objLoggingFunctionsXmlElement.GetElementsByTagName(XML_LOGGING_FUNCTION_SECTION);
 					ArrayList arLoggingFunctions = new ArrayList();
-					foreach (XmlElement xelExisting in xnlEvents)
+					foreach (XmlElement xelExisting in xnlExistingLoggingFunctions)
 					{
 						string value = xelExisting.GetAttribute("Type");
 						bool blnFound = false;

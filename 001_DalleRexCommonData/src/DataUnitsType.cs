@@ -1098,10 +1098,10 @@ namespace DalleRex.CommonData
         /// <param name="a_intValues">
         /// The number of values to convert.
         /// </param>
-        /// <param name="a_intUnitFrom">
+        /// <param name="a_objUnitFrom">
         /// The current units.
         /// </param>
-        /// <param name="a_intUnitTo">
+        /// <param name="a_objUnitTo">
         /// The units to convert to.
         /// </param>
         /// <returns>
@@ -1109,14 +1109,14 @@ namespace DalleRex.CommonData
         /// </returns>
         public static int ConvertPrimeLogDataUnits(
             ref double[] a_dblValue, int a_intValues,
-            DataUnitsType a_intUnitFrom, DataUnitsType a_intUnitTo)
+            DataUnitsType a_objUnitFrom, DataUnitsType a_objUnitTo)
         {
             // a_intValues must not be larger than the array length. Values that fail to convert
             // stay as they are, through the double ConvertUnits overload.
             for (int intCounter = 0; intCounter < a_intValues; intCounter++)
             {
                 a_dblValue[intCounter] = DataUnitsType.ConvertUnits(a_dblValue[intCounter], 
-                    a_intUnitFrom, a_intUnitTo);
+                    a_objUnitFrom, a_objUnitTo);
             }
 
             return a_intValues;
@@ -1181,10 +1181,10 @@ namespace DalleRex.CommonData
         {
             if(obj is DataUnitsType)
             {
-                DataUnitsType alarm = ((DataUnitsType)obj);
-                if(DataUnitsEnum == alarm.DataUnitsEnum){
+                DataUnitsType other = (DataUnitsType)obj;
+                if(DataUnitsEnum == other.DataUnitsEnum){
                     return 0;
-                }else if((int)DataUnitsEnum > (int)alarm.DataUnitsEnum) {
+                }else if((int)DataUnitsEnum > (int)other.DataUnitsEnum) {
                     return 1;
                 }else{
                     return -1;

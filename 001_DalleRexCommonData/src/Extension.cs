@@ -7,7 +7,7 @@ namespace DalleRex.CommonData
 		/// <summary>
 		/// Extension text held without its leading dot, as set by ExtensionHandler.
 		/// </summary>
-		public string e;
+		public string extension;
 		public string fileType;
 
 		/// <summary>

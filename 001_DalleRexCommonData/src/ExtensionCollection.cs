@@ -27,6 +27,6 @@ namespace DalleRex.CommonData
         /// True when any stored event entry's extension equals the text given; entries are stored
         /// without the dot, so pass text without one.
         /// </summary>
-        public Boolean isEventExtension(string extension) { return this.tcollections.Values.OfType<ExtensionEvent>().Any(xe => xe.e == extension); }
+        public Boolean isEventExtension(string extension) { return this.tcollections.Values.OfType<ExtensionEvent>().Any(xe => xe.extension == extension); }
     }
 }

@@ -47,8 +47,8 @@ namespace DalleRex.CommonData
         /// </summary>
         public bool IsExcludedExtension(string extension)
         {
-            string xx = EventConfig.FILE_EXTENSIONS.FirstOrDefault((s) => s.Contains(extension));
-            return this.ExcludedExtensions(extension) && !string.IsNullOrEmpty(xx);
+            string knownExtension = EventConfig.FILE_EXTENSIONS.FirstOrDefault((s) => s.Contains(extension));
+            return this.ExcludedExtensions(extension) && !string.IsNullOrEmpty(knownExtension);
         }
 
         public bool IsDataCollector(string extension) { return this.DataCollector(extension); }
@@ -82,7 +82,7 @@ namespace DalleRex.CommonData
                 {
                     this.m_extensionn_name = fi.Extension.TrimStart('.');
                     ExtensionEvent ext_event = new ExtensionEvent();
-                    ext_event.e = m_extensionn_name;
+                    ext_event.extension = m_extensionn_name;
                     ext_event.fileType = "EventExt";
                     this.m_extCollection[fi.Extension] = ext_event;
                 }
@@ -92,7 +92,7 @@ namespace DalleRex.CommonData
                     {
                         this.m_extensionn_name = fi.Extension.TrimStart('.');
                         ExtensionCommands ext_command = new ExtensionCommands();
-                        ext_command.e = m_extensionn_name;
+                        ext_command.extension = m_extensionn_name;
                         ext_command.fileType = "CommandExt";
                         this.m_extCollection[fi.Extension] = ext_command;
                     }
@@ -100,7 +100,7 @@ namespace DalleRex.CommonData
                     {
                         this.m_extensionn_name = fi.Extension.TrimStart('.');
                         ExtensionComFile ext_com = new ExtensionComFile();
-                        ext_com.e = this.m_extensionn_name;
+                        ext_com.extension = this.m_extensionn_name;
                         ext_com.fileType = "ComExt";
                         this.m_extCollection[fi.Extension] = ext_com;
                     }
