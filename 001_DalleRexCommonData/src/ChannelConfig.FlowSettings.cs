@@ -70,7 +70,7 @@ namespace DalleRex.CommonData
 		{
 			// Casts the id itself to a character and appends the localised name; an id beyond
 			// OLD_CHANNEL_IDS throws IndexOutOfRangeException.
-			get {return (char)m_iaChannelId + " " + Language.ResourceManager.GetString(OLD_CHANNEL_IDS[(int)m_iaChannelId][0].ToString());}
+			get {return (char)m_iaChannelId + " " + Language.ResourceManager.GetString(OLD_CHANNEL_IDS[m_iaChannelId][0].ToString());}
 		}
 
 		#endregion

@@ -114,10 +114,9 @@ namespace DalleRex.CommonData
 
             // The base unit here is mm/h. 1 mm/h ÷ 3600 ≈ 0.000277777778 mm/s, and 1 mm/h × 24 =
             // 24 mm/day.
-            UnitGroup mmUNitsHour = new UnitGroup(DataUnitsEnum.MilliMetresPerHour, LoggingFunctionEnum.Rainfall, new UnitPair(DataUnitsEnum.MilliMetresPerSecond, 0.000277777778M),
+            units.Add(new UnitGroup(DataUnitsEnum.MilliMetresPerHour, LoggingFunctionEnum.Rainfall, new UnitPair(DataUnitsEnum.MilliMetresPerSecond, 0.000277777778M),
                 new UnitPair(DataUnitsEnum.MilliMetresPerDay, 24),
-                new UnitPair(DataUnitsEnum.InchesPerSecond, 0.000010936133M)); 
-            units.Add(mmUNitsHour);
+                new UnitPair(DataUnitsEnum.InchesPerSecond, 0.000010936133M))); 
 
             // The base unit is m/s. For example, 1 m/s = 1000 mm/s = 3 600 000 mm/h.
             units.Add(new UnitGroup(DataUnitsEnum.MetresPerSecond, LoggingFunctionEnum.Velocity, new UnitPair(DataUnitsEnum.MilliMetresPerSecond, 1000),
@@ -729,7 +728,6 @@ namespace DalleRex.CommonData
         {
             DataUnitsEnum eReturn = DataUnitsEnum.Unknown;
 
-            DataUnitsEnum[] pArray = (DataUnitsEnum[])Enum.GetValues(typeof(DataUnitsEnum));
             DataUnitsType type;
             string strDescription;
             string strShortDescription;

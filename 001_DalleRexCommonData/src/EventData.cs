@@ -935,7 +935,6 @@ namespace DalleRex.CommonData
 				{
 					// Round the start time to the interval
 					DateTime rounded		= DateTimeUtilities.RoundDateTimeDown(dtStart, tsInterval);
-					DateTime single			= dtEnd;
 					
 					DateTime current		= rounded;
 					DateTime next			= AddInterval(rounded, tsInterval);
@@ -946,7 +945,7 @@ namespace DalleRex.CommonData
 					int iEventBlockIndex	= 0;
 
 					// Loop through all the required dates
-					while(current <= single)
+					while(current <= dtEnd)
 					{
 						TimeSpan tsDifference	= TimeSpan.FromSeconds(0);
 						DateTime dtLastEvent	= current;
@@ -978,7 +977,7 @@ namespace DalleRex.CommonData
 							bool bProcessStartUp = false;
 							// A logger programming event counts as a transition only when it is
 							// the first entry. A read back counts only when it is the last entry.
-							// The && binds tighter than ||, so the position check on line 935
+							// The && binds tighter than ||, so the second position check
 							// applies only to the read back.
 							if(eventData.EventType == EventType.System && bRain)
 							{
@@ -1106,8 +1105,7 @@ namespace DalleRex.CommonData
 					objFunction.DataUnits		= new DataUnitsType(DataUnitsEnum.OnOff);
 
                     // create name for first function
-					EventDataBlock tempEventDataBlock = new EventDataBlock(eType);
-					objFunction.Name			= strChannel + " " + tempEventDataBlock.TypeDescription + " " + resMan.GetString("srEvents");
+					objFunction.Name			= strChannel + " " + new EventDataBlock(eType).TypeDescription + " " + resMan.GetString("srEvents");
 					objFunction.IgnoreIntervalsForReadingsRetrieval = true;
 					objFunction.ReadingsType	= new ReadingsType(ReadingsTypeEnum.Unknown);
 					objFunction.SiteName		= SiteName;
@@ -1127,8 +1125,7 @@ namespace DalleRex.CommonData
 						double Value		= dInActiveValue;
 						if(evt != null)
 						{
-							ChangeOfStateEventState state	= evt.EventState;
-							switch(state)
+							switch(evt.EventState)
 							{
 								case ChangeOfStateEventState.ZeroLowLevel:
 									Value	= dInActiveValue;
@@ -1388,7 +1385,7 @@ namespace DalleRex.CommonData
 			/// <summary>
 			/// -9999.99 is the value left when no handler sets Average.
 			/// </summary>
-			public double Average						= (double) -9999.99;
+			public double Average						= -9999.99;
 			public DataUnitsEnum DataUnits				= DataUnitsEnum.Unknown;
 			public LoggingFunctionEnum LoggingFunction	= LoggingFunctionEnum.Unknown;
 			public string Channel						= "";
