@@ -114,10 +114,9 @@ namespace DalleRex.CommonData
 
             // The base unit here is mm/h. 1 mm/h ÷ 3600 ≈ 0.000277777778 mm/s, and 1 mm/h × 24 =
             // 24 mm/day.
-            UnitGroup mmUNitsHour = new UnitGroup(DataUnitsEnum.MilliMetresPerHour, LoggingFunctionEnum.Rainfall, new UnitPair(DataUnitsEnum.MilliMetresPerSecond, 0.000277777778M),
+            units.Add(new UnitGroup(DataUnitsEnum.MilliMetresPerHour, LoggingFunctionEnum.Rainfall, new UnitPair(DataUnitsEnum.MilliMetresPerSecond, 0.000277777778M),
                 new UnitPair(DataUnitsEnum.MilliMetresPerDay, 24),
-                new UnitPair(DataUnitsEnum.InchesPerSecond, 0.000010936133M)); 
-            units.Add(mmUNitsHour);
+                new UnitPair(DataUnitsEnum.InchesPerSecond, 0.000010936133M))); 
 
             // The base unit is m/s. For example, 1 m/s = 1000 mm/s = 3 600 000 mm/h.
             units.Add(new UnitGroup(DataUnitsEnum.MetresPerSecond, LoggingFunctionEnum.Velocity, new UnitPair(DataUnitsEnum.MilliMetresPerSecond, 1000),
@@ -729,7 +728,6 @@ namespace DalleRex.CommonData
         {
             DataUnitsEnum eReturn = DataUnitsEnum.Unknown;
 
-            DataUnitsEnum[] pArray = (DataUnitsEnum[])Enum.GetValues(typeof(DataUnitsEnum));
             DataUnitsType type;
             string strDescription;
             string strShortDescription;
@@ -1098,10 +1096,10 @@ namespace DalleRex.CommonData
         /// <param name="a_intValues">
         /// The number of values to convert.
         /// </param>
-        /// <param name="a_intUnitFrom">
+        /// <param name="a_objUnitFrom">
         /// The current units.
         /// </param>
-        /// <param name="a_intUnitTo">
+        /// <param name="a_objUnitTo">
         /// The units to convert to.
         /// </param>
         /// <returns>
@@ -1109,14 +1107,14 @@ namespace DalleRex.CommonData
         /// </returns>
         public static int ConvertPrimeLogDataUnits(
             ref double[] a_dblValue, int a_intValues,
-            DataUnitsType a_intUnitFrom, DataUnitsType a_intUnitTo)
+            DataUnitsType a_objUnitFrom, DataUnitsType a_objUnitTo)
         {
             // a_intValues must not be larger than the array length. Values that fail to convert
             // stay as they are, through the double ConvertUnits overload.
             for (int intCounter = 0; intCounter < a_intValues; intCounter++)
             {
                 a_dblValue[intCounter] = DataUnitsType.ConvertUnits(a_dblValue[intCounter], 
-                    a_intUnitFrom, a_intUnitTo);
+                    a_objUnitFrom, a_objUnitTo);
             }
 
             return a_intValues;
@@ -1181,10 +1179,10 @@ namespace DalleRex.CommonData
         {
             if(obj is DataUnitsType)
             {
-                DataUnitsType alarm = ((DataUnitsType)obj);
-                if(DataUnitsEnum == alarm.DataUnitsEnum){
+                DataUnitsType other = (DataUnitsType)obj;
+                if(DataUnitsEnum == other.DataUnitsEnum){
                     return 0;
-                }else if((int)DataUnitsEnum > (int)alarm.DataUnitsEnum) {
+                }else if((int)DataUnitsEnum > (int)other.DataUnitsEnum) {
                     return 1;
                 }else{
                     return -1;
