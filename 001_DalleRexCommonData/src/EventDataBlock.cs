@@ -172,20 +172,20 @@ namespace DalleRex.CommonData
 
 		public double Precision
 		{
-			set {mdP = value;}
-			get {return mdP;}
+			set {mdPrecision = value;}
+			get {return mdPrecision;}
 		}
 
 		public double Accuracy
 		{
-			get {return mdA;}
-			set {mdA = value;}
+			get {return mdAccuracy;}
+			set {mdAccuracy = value;}
 		}
 
 		public string Uncertainty
 		{
-			set {msU = value;}
-			get {return msU;}
+			set {msUncertainty = value;}
+			get {return msUncertainty;}
 		}
 
 		public ExtraParameterCollection ExtraParameters
@@ -233,9 +233,9 @@ namespace DalleRex.CommonData
 		private EventDataBlockTypes mbtType = EventDataBlockTypes.Generic;
 		private string msSettings = "";
 		private string msUnits = "";
-		private double mdP = 0;
-		private double mdA = 0;
-		private string msU = "";
+		private double mdPrecision = 0;
+		private double mdAccuracy = 0;
+		private string msUncertainty = "";
 		private ExtraParameterCollection m_ExtraParms = new ExtraParameterCollection();
 		private System.DateTime m_DateTime = new System.DateTime(0);
 		private long m_dlOffsetToLastReading = 0;
