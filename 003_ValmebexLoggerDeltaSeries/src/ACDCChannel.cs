@@ -126,10 +126,10 @@ namespace Valmebex.Logger.DeltaSeries
         {
             // Throws InvalidOperationException if the new value is null, because Value is read
             // from a Nullable without a check.
-            InvokeShadowChannelChanged(e.NewValue.Value);
+            InvokeShadowStatusChanged(e.NewValue.Value);
         }
 
-        private void InvokeShadowChannelChanged(bool newValue)
+        private void InvokeShadowStatusChanged(bool newValue)
         {
             if (this.ShadowStatusChanged != null)
                 this.ShadowStatusChanged(this, EventArgs.Empty);
