@@ -31,13 +31,13 @@ namespace Valmebex.Logger.DeltaSeries.Additions
         {
             public float MinValue
             {
-                get { return m_dblMinValue; }
-                set { m_dblMinValue = value; }
+                get { return m_fltMinValue; }
+                set { m_fltMinValue = value; }
             }
             public float MaxValue
             {
-                get { return m_dblMaxValue; }
-                set { m_dblMaxValue = value; }
+                get { return m_fltMaxValue; }
+                set { m_fltMaxValue = value; }
             }
 
             public double[] DataValues
@@ -78,8 +78,8 @@ namespace Valmebex.Logger.DeltaSeries.Additions
 
             public ChannelIndex ChannelNumber
             {
-                get { return m_bChannelNumber; }
-                set { m_bChannelNumber = value; }
+                get { return m_ChannelNumber; }
+                set { m_ChannelNumber = value; }
             }
 
             public DateTime TimeStamp
@@ -107,7 +107,7 @@ namespace Valmebex.Logger.DeltaSeries.Additions
             }
 
             MessageCodes m_MessageCode;
-            ChannelIndex m_bChannelNumber;
+            ChannelIndex m_ChannelNumber;
             DateTime m_dtTimeStamp = DateTime.MinValue;
             TimeInterval m_interval;
             LoggingFunctionEnum m_ChannelType;
@@ -115,8 +115,8 @@ namespace Valmebex.Logger.DeltaSeries.Additions
             DataUnitsEnum m_TotaliserUnits;
             long m_longTotaliserValue = 0;
             double[] m_DataValues= new double[96];
-            float m_dblMinValue = 0;
-            float m_dblMaxValue = 0;
+            float m_fltMinValue = 0;
+            float m_fltMaxValue = 0;
         }
 
         const int BINARYMESSAGELENGTH = 140;
@@ -294,12 +294,12 @@ namespace Valmebex.Logger.DeltaSeries.Additions
                         int iMonth = ((a_Header[1] & 30) >> 1);
 
                         // year is not given.
-                        int iYear = ((a_Header[1] & 1) << 4) + ((a_Header[2] & 240) >> 4);
+                        int iHour = ((a_Header[1] & 1) << 4) + ((a_Header[2] & 240) >> 4);
 
                         // Day and month come from bits of bytes 0 and 1, and the year from the
                         // local clock; minute is fixed at 15. Out-of-range fields throw and fail
                         // the header decode.
-                        message.TimeStamp = new DateTime(DateTime.Now.Year, iMonth, iDay, iYear, 15, 0);
+                        message.TimeStamp = new DateTime(DateTime.Now.Year, iMonth, iDay, iHour, 15, 0);
                         // Index 0 is always the flow channel and index 1 the differential pressure
                         // channel; IndexOf compares references.
                         if (messages.IndexOf(message) == 0)
