@@ -80,7 +80,7 @@ namespace Valmebex.Logger.DeltaSeries
                     {
                         // Alarm commands are returned only when HasModem holds true; a null or
                         // false value falls through to the empty result.
-                        if (((Field<bool?>) args.Config.LoggerInformation.HasModem).Value == true)
+                        if (args.Config.LoggerInformation.HasModem.Value == true)
                         {
                             return Alarm.GetCommands(args);
                         }
