@@ -123,9 +123,8 @@ namespace Valmebex.Logger.DeltaSeries
             // The file sits under local application data in a folder named after the entry
             // assembly, so each executable has its own copy. A host with no entry assembly (an
             // AppDomain a test runner made) uses this library's name instead.
-            var info = new FileInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-                                                  Path.Combine((Assembly.GetEntryAssembly() ?? typeof(AlarmString).Assembly).GetName().Name, "alarmstrings.xml")));
-            return info;
+            return new FileInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                                              Path.Combine((Assembly.GetEntryAssembly() ?? typeof(AlarmString).Assembly).GetName().Name, "alarmstrings.xml")));
         }
 
         public static void Save()

@@ -292,11 +292,9 @@ namespace Valmebex.Logger.DeltaSeries
             commands.Add(this.m_ADDFile);
             commands.Add(this.m_ADDCommand);
 
-            IEnumerable<DeltaCommand> parentCommands = base.GetAllCommands();
-
             // Base commands come first, then the .ADD file command, then the equation command.
             // Concat is evaluated lazily.
-            return parentCommands.Concat(commands);
+            return base.GetAllCommands().Concat(commands);
         }
 
         public override IEnumerable<DataChannelBase> GetDataChannels()

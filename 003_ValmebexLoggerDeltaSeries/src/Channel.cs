@@ -98,8 +98,7 @@ namespace Valmebex.Logger.DeltaSeries
         {
             // Only commands from GetAllCommands are accepted or rejected; a subclass adding
             // commands must return them from its override or they are skipped here.
-            IEnumerable<DeltaCommand> channelsCommands = GetAllCommands();
-            foreach (DeltaCommand command in channelsCommands)
+            foreach (DeltaCommand command in GetAllCommands())
             {
                 command.AcceptChanges();
             }
@@ -107,8 +106,7 @@ namespace Valmebex.Logger.DeltaSeries
 
         public void RejectAllChanges()
         {
-            IEnumerable<DeltaCommand> channelsCommands = GetAllCommands();
-            foreach (DeltaCommand command in channelsCommands)
+            foreach (DeltaCommand command in GetAllCommands())
             {
                 command.RejectChanges();
             }

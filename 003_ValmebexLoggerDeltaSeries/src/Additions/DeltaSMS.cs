@@ -195,8 +195,7 @@ namespace Valmebex.Logger.DeltaSeries.Additions
         {
             // Hex text form: 2 code characters plus 278 more make exactly 280, the 140 bytes of
             // BINARYMESSAGELENGTH; the end anchor rejects longer text.
-            System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(@"(^F[2-3])(.{278})$|(^F[C-F])(.{278})$");
-            return r.IsMatch(a_strMessage);
+            return new System.Text.RegularExpressions.Regex(@"(^F[2-3])(.{278})$|(^F[C-F])(.{278})$").IsMatch(a_strMessage);
         }
 
         public static bool IsBinaryResponse(byte[] a_arbyteMessage)
@@ -323,9 +322,8 @@ namespace Valmebex.Logger.DeltaSeries.Additions
                         // machine byte order.
                         message.ChannelNumber = ChannelIndex.FromByte(a_Header[1]);
                         message.TimeStamp = new DateTime(2000, 1, 1);
-                        UInt32 uiTimeStamp = BitConverter.ToUInt32(a_Header, 2);
                         message.TimeStamp =
-                            message.TimeStamp.AddSeconds(uiTimeStamp);
+                            message.TimeStamp.AddSeconds(BitConverter.ToUInt32(a_Header, 2));
                         if (message.MessageCode == MessageCodes.Generic10BitMessage)
                         {
                             // Generic layout: byte 6 is the interval, 7 the channel type, 8 the
@@ -349,10 +347,7 @@ namespace Valmebex.Logger.DeltaSeries.Additions
 
                             message.ChannelType = GetMessageDataType(message.ChannelUnits);
 
-                            DataUnitsEnum totaliserUnit = TotaliserUnits.GetUnitFromIndex(a_Header[6] >> 4).Unit.DataUnitsEnum;
-
-
-                            message.TotaliserUnits = totaliserUnit;
+                            message.TotaliserUnits = TotaliserUnits.GetUnitFromIndex(a_Header[6] >> 4).Unit.DataUnitsEnum;
 
                             // Bytes 7 to 10 all 0xFF with both low bits of byte 11 set mean no
                             // totaliser, so the value stays 0.
@@ -360,12 +355,11 @@ namespace Valmebex.Logger.DeltaSeries.Additions
                             {
                                 // 34 bits: byte 7 is the lowest byte and the low two bits of byte
                                 // 11 are bits 32 and 33; long shifts keep byte 10 from sign-extending.
-                                long longTotaliserValue = ((long)(a_Header[11] & 0x03) << 32)
-                                                        | ((long)a_Header[10] << 24)
-                                                        | (a_Header[9] << 16)
-                                                        | a_Header[8] << 8
-                                                        | a_Header[7];
-                                message.TotaliserValue = longTotaliserValue;
+                                message.TotaliserValue = ((long)(a_Header[11] & 0x03) << 32)
+                                                       | ((long)a_Header[10] << 24)
+                                                       | (a_Header[9] << 16)
+                                                       | a_Header[8] << 8
+                                                       | a_Header[7];
                             }
                         }
 

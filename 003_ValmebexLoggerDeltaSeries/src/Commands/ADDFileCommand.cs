@@ -34,8 +34,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         {
             // Header lines are written in the same order ParseLines reads them back; changing one
             // order breaks the round trip.
-            string sResult = UpdateWriteCommand();
-            return USBDevice.Encoding.GetBytes(sResult);
+            return USBDevice.Encoding.GetBytes(UpdateWriteCommand());
         }
 
 

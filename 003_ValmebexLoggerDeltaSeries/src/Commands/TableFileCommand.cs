@@ -45,8 +45,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 
 		public override byte[] GetFileContents()
 		{
-			string updateString = UpdateWriteCommand();
-			return USBDevice.Encoding.GetBytes(updateString);
+			return USBDevice.Encoding.GetBytes(UpdateWriteCommand());
         }
 
         private string UpdateWriteCommand()
