@@ -69,11 +69,11 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 
             str.AppendLine(string.Format("AT#SKTD=0,{0},\"{1}\",0,0", Port.Value, host));
             str.AppendLine(string.Format("GET {0} HTTP/1.2", path));
-            var host2 = string.Empty;
+            var userInfo = string.Empty;
             if (!string.IsNullOrEmpty(user)) {
-                host2 = user + "@";
+                userInfo = user + "@";
             }
-            str.AppendLine(string.Format("Host: {0}", host2 + host));
+            str.AppendLine(string.Format("Host: {0}", userInfo + host));
             return str.ToString();
         }
 
