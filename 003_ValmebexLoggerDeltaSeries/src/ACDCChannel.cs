@@ -76,7 +76,7 @@ namespace Valmebex.Logger.DeltaSeries
             var all = (List<DeltaCommand>)base.GetAllCommands();
             all.AddRange(this.Alarm.GetAllCommands());            
             all.AddRange(this.GetAlarmDescriptionCommands());
-            if (this.ShadowChannel != null && this.ShadowChannel != null)
+            if (this.ShadowChannel != null)
             {
                 // The shadow's configuration command is sent together with this channel's
                 // commands, so both are written in one pass.
