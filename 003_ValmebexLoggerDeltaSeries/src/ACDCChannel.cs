@@ -76,7 +76,7 @@ namespace Valmebex.Logger.DeltaSeries
             var all = (List<DeltaCommand>)base.GetAllCommands();
             all.AddRange(this.Alarm.GetAllCommands());            
             all.AddRange(this.GetAlarmDescriptionCommands());
-            if (this.ShadowChannel != null && this.ShadowChannel != null)
+            if (this.ShadowChannel != null)
             {
                 // The shadow's configuration command is sent together with this channel's
                 // commands, so both are written in one pass.
@@ -126,10 +126,10 @@ namespace Valmebex.Logger.DeltaSeries
         {
             // Throws InvalidOperationException if the new value is null, because Value is read
             // from a Nullable without a check.
-            InvokeShadowChannelChanged(e.NewValue.Value);
+            InvokeShadowStatusChanged(e.NewValue.Value);
         }
 
-        private void InvokeShadowChannelChanged(bool newValue)
+        private void InvokeShadowStatusChanged(bool newValue)
         {
             if (this.ShadowStatusChanged != null)
                 this.ShadowStatusChanged(this, EventArgs.Empty);

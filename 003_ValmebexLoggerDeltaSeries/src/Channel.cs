@@ -80,7 +80,7 @@ namespace Valmebex.Logger.DeltaSeries
                     {
                         // Alarm commands are returned only when HasModem holds true; a null or
                         // false value falls through to the empty result.
-                        if (((Field<bool?>) args.Config.LoggerInformation.HasModem).Value == true)
+                        if (args.Config.LoggerInformation.HasModem.Value == true)
                         {
                             return Alarm.GetCommands(args);
                         }
@@ -98,8 +98,7 @@ namespace Valmebex.Logger.DeltaSeries
         {
             // Only commands from GetAllCommands are accepted or rejected; a subclass adding
             // commands must return them from its override or they are skipped here.
-            IEnumerable<DeltaCommand> channelsCommands = GetAllCommands();
-            foreach (DeltaCommand command in channelsCommands)
+            foreach (DeltaCommand command in GetAllCommands())
             {
                 command.AcceptChanges();
             }
@@ -107,8 +106,7 @@ namespace Valmebex.Logger.DeltaSeries
 
         public void RejectAllChanges()
         {
-            IEnumerable<DeltaCommand> channelsCommands = GetAllCommands();
-            foreach (DeltaCommand command in channelsCommands)
+            foreach (DeltaCommand command in GetAllCommands())
             {
                 command.RejectChanges();
             }
