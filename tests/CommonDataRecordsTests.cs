@@ -212,7 +212,7 @@ namespace DeltaSeries.Tests
 			Assert.Equal("late", queue.Get(true));
 			writer.Join();
 
-			Thread closer = new Thread(() => { Thread.Sleep(50); queue.Dispose1(); });
+			Thread closer = new Thread(() => { Thread.Sleep(50); queue.Dispose(); });
 			closer.Start();
 			Assert.Null(queue.Peek(true));
 			closer.Join();

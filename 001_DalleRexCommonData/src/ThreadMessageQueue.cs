@@ -7,7 +7,7 @@ namespace DalleRex.CommonData
 {
     /// <summary>
     /// A queue that one thread can read while others write. Adding an item equal to one already
-    /// queued is skipped, and once Dispose1 is called it ignores Put and returns default from Get
+    /// queued is skipped, and once Dispose is called it ignores Put and returns default from Get
     /// and Peek.
     /// </summary>
     public class ThreadMessageQueue<T>
@@ -25,7 +25,7 @@ namespace DalleRex.CommonData
 
         ~ThreadMessageQueue()
         {
-            Dispose1();
+            Dispose();
         }
 
         public string Name
@@ -42,7 +42,7 @@ namespace DalleRex.CommonData
         /// Setting the event wakes a waiting Get or Peek so that it can see the disposed flag and
         /// leave its loop.
         /// </summary>
-        public void Dispose1()
+        public void Dispose()
         {
             m_bDisposed = true;
             m_AutoResetEvent.Set();
