@@ -58,12 +58,12 @@ namespace DalleRex.CommonData
     /// Make a copy of the a date block
     /// </summary>
     /// <returns></returns>
-    public LoggedDataBlock Clone(LoggingFunction m_objOwnerLoggingFunction)
+    public LoggedDataBlock Clone(LoggingFunction objOwnerLoggingFunction)
     {
       // The protected constructor is used so the owner can be set directly from the argument,
       // which may differ from this block's owner.
       LoggedDataBlock objDataBlock = new LoggedDataBlock() ;
-      objDataBlock.m_objOwnerLoggingFunction = m_objOwnerLoggingFunction;
+      objDataBlock.m_objOwnerLoggingFunction = objOwnerLoggingFunction;
       objDataBlock.DataStart = new DateTime(DataStart.Ticks) ;
       objDataBlock.m_bFilled = new bool[m_bFilled.Length];
       objDataBlock.DataReadings = new ArrayList(DataReadings.Count) ;

@@ -160,11 +160,11 @@ namespace DalleRex.CommonData
 		{
 			DataUnitsEnum eResult = DataUnitsEnum.Unknown;
 
-            foreach (UnitGroup eUnitGroup in DataUnitsType.GetUnitGroups())
+            foreach (UnitGroup objUnitGroup in DataUnitsType.GetUnitGroups())
             {
-                if (eUnitGroup.DataType == eLoggingFunction)
+                if (objUnitGroup.DataType == eLoggingFunction)
                 {
-                    return eUnitGroup.BaseUnit;
+                    return objUnitGroup.BaseUnit;
                 }
             }
 

@@ -23,14 +23,14 @@ namespace DalleRex.CommonData
 		}
 		public string NAId
 		{
-			set{m_iNA_Id = value;}
-			get{return m_iNA_Id;}
+			set{m_sNA_Id = value;}
+			get{return m_sNA_Id;}
 		}
 		#endregion
 		#region Variables
 		private Int32		m_iId					= 0;
 		private Int32		m_iSite_Id				= 0;
-		private string		m_iNA_Id				= "";
+		private string		m_sNA_Id				= "";
 		#endregion
 	}
 }

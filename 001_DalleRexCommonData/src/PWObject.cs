@@ -319,18 +319,18 @@ namespace DalleRex.CommonData
         public List<PWObject> Select(PredicateDelegate Predicate, bool bDerivedSites)
         {
             // The starting node is tested too, so it can appear first in the result.
-            List<PWObject> a_objSelectedObjects = new List<PWObject>();
+            List<PWObject> objSelectedObjects = new List<PWObject>();
 
             //  Check to see if this object conforms to the expression PWObject...
             if (Predicate(this))
             {
-                a_objSelectedObjects.Add(this);
+                objSelectedObjects.Add(this);
             }
             
             //  Go through each of the children and repeat the procedure for each..
-            SelectChildren(Predicate, bDerivedSites, a_objSelectedObjects);
+            SelectChildren(Predicate, bDerivedSites, objSelectedObjects);
 
-            return a_objSelectedObjects;
+            return objSelectedObjects;
         }
 
         public PWObject SelectChild(PredicateDelegate Predicate)
@@ -382,21 +382,21 @@ namespace DalleRex.CommonData
         {
             // Stops at the first node for which the handler returns something non-null, searching
             // depth first with this node before its children.
-            PWObject a_objFoundPWObject = null;
+            PWObject objFoundPWObject = null;
 
             //  Check to see if this object conforms to the expression PWObject...
-            a_objFoundPWObject = OnRecurseObjectsHandler(this, a_objData);
-            if (a_objFoundPWObject == null && m_Children != null)
+            objFoundPWObject = OnRecurseObjectsHandler(this, a_objData);
+            if (objFoundPWObject == null && m_Children != null)
             {                
                 //  Not this object - then try the children
                 foreach (object childObject in m_Children)
                 {
-                    a_objFoundPWObject = (childObject as PWObject).RecurseObjects(OnRecurseObjectsHandler, a_objData);
-                    if (a_objFoundPWObject != null)
+                    objFoundPWObject = (childObject as PWObject).RecurseObjects(OnRecurseObjectsHandler, a_objData);
+                    if (objFoundPWObject != null)
                         break;
                 }
             }
-            return a_objFoundPWObject;
+            return objFoundPWObject;
         }
 
         
