@@ -612,8 +612,7 @@ namespace DalleRex.CommonData
     /// </summary>
     public static bool SaveRemote()
     {
-      LoggerConfig objLoggerConfig = new LoggerConfig();
-      return objLoggerConfig.SaveRemoteEx();
+      return new LoggerConfig().SaveRemoteEx();
     }
 
     private bool SaveRemoteEx()

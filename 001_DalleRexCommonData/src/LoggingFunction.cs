@@ -623,7 +623,7 @@ namespace DalleRex.CommonData
 		{
 			LoggingFunction objClone = MemberwiseClone() as LoggingFunction;
 			objClone.m_arLoggedDataBlock = new LoggedDataBlockList();
-			objClone.m_arLoggedDataBlock.AddRange((ICollection)m_arLoggedDataBlock);
+			objClone.m_arLoggedDataBlock.AddRange(m_arLoggedDataBlock);
 			return objClone;
 		}
 

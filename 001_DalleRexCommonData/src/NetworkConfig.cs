@@ -115,7 +115,7 @@ namespace DalleRex.CommonData
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() 
 		// IEnumerable version   
 		{      
-			return (IEnumerator) GetEnumerator();    
+			return GetEnumerator();    
 		} 
 
 

@@ -48,8 +48,7 @@ namespace DalleRex.CommonData
         /// </summary>
         protected override string GetLongName()
         {
-            string strName = base.GetLongName();
-            return m_LongNamePrefix + " " + strName;
+            return m_LongNamePrefix + " " + base.GetLongName();
         }
 
         private IRemoteCallback m_Callback;

@@ -12,9 +12,7 @@ namespace DalleRex.CommonData
     {
         public SendMessagesArgs(IEnumerable<TMessageType> messages)
         {
-            List<TMessageType> list = new List<TMessageType>(messages);
-
-            Messages = list.ToArray();
+            Messages = new List<TMessageType>(messages).ToArray();
         }
 
         public TMessageType[] Messages { get; private set; }

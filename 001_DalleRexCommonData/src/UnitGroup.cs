@@ -50,15 +50,13 @@ namespace DalleRex.CommonData
         {
             if (IsConvertable(eCurrentUnits) && IsConvertable(eNewUnits))
             {
-                decimal convertedReading = mReading;
-
                 UnitPair From = this.Units.ContainsKey(eCurrentUnits) ? this.Units[eCurrentUnits] : this.Units[this.BaseUnit];
                 UnitPair To = this.Units.ContainsKey(eNewUnits) ? this.Units[eNewUnits] : this.Units[this.BaseUnit];
 
                 if (this.Units.ContainsKey(eNewUnits))
                     To = this.Units[eNewUnits];
 
-                return To.FromBase(From.ToBase(convertedReading));
+                return To.FromBase(From.ToBase(mReading));
             }
             else
                 throw new Exception("Unit group does not contain source or destination units.");
