@@ -45,7 +45,7 @@ namespace DalleRex.CommonData
     /// <summary>
     /// The version of the config file read from its namespace.
     /// </summary>
-    public double ConfigVersion = 1.05;
+    public double ConfigVersion = XML_VERSION;
     
     /// <summary>
     /// A collection of channel configurations 
