@@ -90,8 +90,8 @@ namespace Valmebex.Logger.DeltaSeries
 			        // Turn on
 			        if (DigitalChannels.Length > 0 && AnalogueChannels.Length > 0)
 			        {
-			            ((ChannelConfigCommand)DigitalChannels[0].DigitalCommand).SMSMessageType.Value = (MessageTypeCode)252;
-			            ((ChannelConfigCommand)AnalogueChannels[0].AnalogueCommand).SMSMessageType.Value = (MessageTypeCode)252;
+			            DigitalChannels[0].DigitalCommand.SMSMessageType.Value = MessageTypeCode.PrimaryEventExtended;
+			            AnalogueChannels[0].AnalogueCommand.SMSMessageType.Value = MessageTypeCode.LoggerFunctionStatus;
 			        }
 
 			    }
@@ -100,8 +100,8 @@ namespace Valmebex.Logger.DeltaSeries
 			        // Turn off
 			        if (DigitalChannels.Length > 0 && AnalogueChannels.Length > 0)
 			        {
-			            ((ChannelConfigCommand)DigitalChannels[0].DigitalCommand).SMSMessageType.Value = (MessageTypeCode)243;
-			            ((ChannelConfigCommand)AnalogueChannels[0].AnalogueCommand).SMSMessageType.Value = (MessageTypeCode)242;
+			            DigitalChannels[0].DigitalCommand.SMSMessageType.Value = MessageTypeCode.PrimaryEvent;
+			            AnalogueChannels[0].AnalogueCommand.SMSMessageType.Value = MessageTypeCode.LoggerFunctionReading;
 
 			        }
 
@@ -657,8 +657,8 @@ namespace Valmebex.Logger.DeltaSeries
 
             if (DigitalChannels.Length > 0 && AnalogueChannels.Length > 0)
             {
-                if ((int)((ChannelConfigCommand)(DigitalChannels[0].DigitalCommand)).SMSMessageType.Value == 252 &&
-                    (int)((ChannelConfigCommand)(AnalogueChannels[0].AnalogueCommand)).SMSMessageType.Value == 252)
+                if (DigitalChannels[0].DigitalCommand.SMSMessageType.Value == MessageTypeCode.PrimaryEventExtended &&
+                    AnalogueChannels[0].AnalogueCommand.SMSMessageType.Value == MessageTypeCode.LoggerFunctionStatus)
                     isSMSCompressionEnabled = true;
                 else
                     isSMSCompressionEnabled = false;
