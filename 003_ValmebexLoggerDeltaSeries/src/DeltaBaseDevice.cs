@@ -267,7 +267,7 @@ namespace Valmebex.Logger.DeltaSeries
                         break;
                     }
                     // Counts bytes read, not bytes the pipe reported written.
-                    task.BytesTransferred += Convert.ToInt32(read);
+                    task.BytesTransferred += read;
                     if (device.IsConnected) {
                         device.SimulateEcho(USBDevice.Encoding.GetString(buff));
                     }

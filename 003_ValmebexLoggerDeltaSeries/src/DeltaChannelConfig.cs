@@ -203,7 +203,7 @@ namespace Valmebex.Logger.DeltaSeries
                     // The two-argument constructor is used so the shadow config wraps the existing
                     // shadow channel and sets up its ID and logging function before GetXMLData
                     // writes it.
-                    DeltaChannelConfig shadowChannelConfig = new DeltaChannelConfig((DeltaConfig) LoggerConfig, (Channel)channel.ShadowChannel);
+                    DeltaChannelConfig shadowChannelConfig = new DeltaChannelConfig((DeltaConfig) LoggerConfig, channel.ShadowChannel);
                     // elementAlarm is used only to reach the owner document, so the new element
                     // belongs to the same document it is appended to.
                     XmlElement elementShadow = elementAlarm.OwnerDocument.CreateElement("ShadowChannel");
@@ -650,7 +650,7 @@ namespace Valmebex.Logger.DeltaSeries
             
             // The channel is built using the logger's pressure rating, so LoggerConfig must be a
             // DeltaConfig whose information has already been loaded.
-            m_channel = new AnalogueChannel(analogueType, index, (int)((DeltaConfig)LoggerConfig).LoggerInformation.PressureRating.Value);
+            m_channel = new AnalogueChannel(analogueType, index, ((DeltaConfig)LoggerConfig).LoggerInformation.PressureRating.Value);
 
             if (elementAnalogue != null)
             {

@@ -453,7 +453,7 @@ namespace Valmebex.Logger.DeltaSeries
         /// </summary>
         public void RefreshChannelLayout()
         {
-            ChangeChannelLayout((int)LoggerInformation.DigitalChannels.Value,
+            ChangeChannelLayout(LoggerInformation.DigitalChannels.Value,
                                 LoggerInformation.AnalogueChannels.Channels);
         }
 
@@ -605,7 +605,7 @@ namespace Valmebex.Logger.DeltaSeries
                                 ChannelType.Analogue,
                                 SubChannel.Primary,
                                 false),
-                            (int)LoggerInformation.PressureRating.Value
+                            LoggerInformation.PressureRating.Value
                             );
 
                         newAnalogueChannel.Add(newAnalogueChannelTemp);
@@ -1098,8 +1098,8 @@ namespace Valmebex.Logger.DeltaSeries
         /// </summary>
         private static void AddReportGap(List<object> arData)
         {
-            arData.Add((object)reportEmpty);
-            arData.Add((object)reportEmpty);
+            arData.Add(reportEmpty);
+            arData.Add(reportEmpty);
         }
 
         /// <summary>
@@ -1232,7 +1232,7 @@ namespace Valmebex.Logger.DeltaSeries
 
                     // The layout is rebuilt only after the channel counts are parsed. Control
                     // outputs must exist before LoadXMLControlOutputs fills them.
-                    ChangeChannelLayout((int)LoggerInformation.DigitalChannels.Value,
+                    ChangeChannelLayout(LoggerInformation.DigitalChannels.Value,
                                     LoggerInformation.AnalogueChannels.Channels);
 
                     var controlOutputs = LoggerInformation.ControlOutputCount.Value;
@@ -1438,7 +1438,7 @@ namespace Valmebex.Logger.DeltaSeries
         {
             foreach(var item in ControlOutputs)
             {
-                var output = controlOutputsElement.OwnerDocument.CreateElement("OutputGroup") as XmlElement;
+                var output = controlOutputsElement.OwnerDocument.CreateElement("OutputGroup");
                 output.SetAttribute("Index", item.Index.ToString());
 
                 var sb = new StringBuilder();
@@ -1518,7 +1518,7 @@ namespace Valmebex.Logger.DeltaSeries
 
             // The layout is first built from the cloned counts, then replaced by clones of this
             // config's own channels.
-            cloneDeltaConfig.ChangeChannelLayout((int)cloneDeltaConfig.LoggerInformation.DigitalChannels.Value, cloneDeltaConfig.LoggerInformation.AnalogueChannels.Channels);
+            cloneDeltaConfig.ChangeChannelLayout(cloneDeltaConfig.LoggerInformation.DigitalChannels.Value, cloneDeltaConfig.LoggerInformation.AnalogueChannels.Channels);
             cloneDeltaConfig.ChangeChannelLayout(DigitalChannels,AnalogueChannels);
 
             // Only the control output count is carried over; the outputs are created fresh by

@@ -324,7 +324,7 @@ namespace Valmebex.Logger.DeltaSeries
             logger.Config.LoggerInformation.AnalogueChannels.Channels.Clear();
             logger.Config.LoggerInformation.AnalogueChannels.Channels.AddRange(analogChannels);
             // Convert.ToSByte throws OverflowException for a count outside -128 to 127.
-            logger.Config.LoggerInformation.DigitalChannels.Value = (short)Convert.ToSByte(args.LoggerType.DigitalChannelCount);
+            logger.Config.LoggerInformation.DigitalChannels.Value = Convert.ToSByte(args.LoggerType.DigitalChannelCount);
 
             // The config is marked populated because it was built here, with nothing read from a
             // device.
