@@ -978,9 +978,7 @@ namespace Valmebex.Logger.DeltaSeries
         {
             base.GetCustomLoggerInfo(strMessage, ref arData);
 
-            string str = strMessage;            
-
-            switch (str)
+            switch (strMessage)
             {
                 case "getreportsitedetails":
                     return AssembleCustomLoggerInfo(ref arData);
@@ -1143,7 +1141,7 @@ namespace Valmebex.Logger.DeltaSeries
         {
             int count = 1;
             
-            foreach (var temperment in LoggerInformation.AnalogueChannels.Channels)
+            foreach (var channelDescriptor in LoggerInformation.AnalogueChannels.Channels)
             {
                 
                 arData.Add("<Analogue Channel >" + count);
@@ -1158,24 +1156,24 @@ namespace Valmebex.Logger.DeltaSeries
 
                 var analogString = string.Empty;
 
-                if (temperment.HasCurrent)
+                if (channelDescriptor.HasCurrent)
                 {
 
                     if (listItemWritten)
                         analogString += ", ";
-                    analogString += temperment.HasCurrent ? Resources.String_AnalogChannel_Current : string.Empty;
+                    analogString += channelDescriptor.HasCurrent ? Resources.String_AnalogChannel_Current : string.Empty;
                 }
-                if (temperment.HasMilliVolt)
+                if (channelDescriptor.HasMilliVolt)
                 {
                     if (listItemWritten)
                         analogString += ", ";
-                    analogString += temperment.HasMilliVolt ? Resources.String_AnalogChannel_External : string.Empty;
+                    analogString += channelDescriptor.HasMilliVolt ? Resources.String_AnalogChannel_External : string.Empty;
                 }
-                if (temperment.HasVoltage)
+                if (channelDescriptor.HasVoltage)
                 {
                     if (listItemWritten)
                         analogString += ", ";
-                    analogString += temperment.HasVoltage ? Resources.String_AnalogChannel_Voltage : string.Empty;
+                    analogString += channelDescriptor.HasVoltage ? Resources.String_AnalogChannel_Voltage : string.Empty;
                 }
                 
                 arData.Add(analogString);
@@ -1235,8 +1233,7 @@ namespace Valmebex.Logger.DeltaSeries
                     ChangeChannelLayout(LoggerInformation.DigitalChannels.Value,
                                     LoggerInformation.AnalogueChannels.Channels);
 
-                    var controlOutputs = LoggerInformation.ControlOutputCount.Value;
-                    UpdateControlOutputs(controlOutputs);
+                    UpdateControlOutputs(LoggerInformation.ControlOutputCount.Value);
                     
 
 
@@ -1380,7 +1377,7 @@ namespace Valmebex.Logger.DeltaSeries
             ftpConfiguration.SetAttribute("Username", this.FTPConfiguration.Username.Value);
             ftpConfiguration.SetAttribute("Password", ConfigFile.Encrypt(this.FTPConfiguration.Password.Value));
             
-            var registrationRetry = smsConfiguration.AppendChild(XMLDocument.CreateElement("RegistrationRetry"));
+            smsConfiguration.AppendChild(XMLDocument.CreateElement("RegistrationRetry"));
 
             var modemPowerSchedule = objLoggerConfigElement.AppendChild(XMLDocument.CreateElement("ModemPowerSchedule")) as XmlElement;
 

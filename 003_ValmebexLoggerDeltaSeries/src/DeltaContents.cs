@@ -33,9 +33,7 @@ namespace Valmebex.Logger.DeltaSeries
             {
                 // Trailing backslashes are removed from the path and outer ones from the name,
                 // then joined by one: path \DATA\ and name LOG1.CSV give \DATA\LOG1.CSV.
-                string strTemp = m_strPath.TrimEnd('\\');
-
-                return strTemp+"\\"+m_strName.Trim('\\');
+                return m_strPath.TrimEnd('\\')+"\\"+m_strName.Trim('\\');
             }
         }
         /// <summary>

@@ -10,9 +10,9 @@ namespace Valmebex.Logger.DeltaSeries
         /// </summary>
         public static bool IsDesignTime()
         {
-            string basePath = Process.GetCurrentProcess().ProcessName;
+            string processName = Process.GetCurrentProcess().ProcessName;
 
-            if (basePath == @"devenv")
+            if (processName == @"devenv")
             {
                 return true;
             }

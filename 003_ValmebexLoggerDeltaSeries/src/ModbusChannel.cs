@@ -188,9 +188,7 @@ namespace Valmebex.Logger.DeltaSeries
         {
             // The clone is built fresh from the channel index alone. Alarm settings and
             // configuration values on this instance are not copied.
-            ModbusChannel c = new ModbusChannel(this.ChannelIndex);
-
-            return c;
+            return new ModbusChannel(this.ChannelIndex);
         }
         public override string ToString()
         {

@@ -142,8 +142,7 @@ namespace Valmebex.Logger.DeltaSeries
         {
             // Only the channel index is carried over; commands and alarms are built fresh with
             // their defaults, not copied.
-            var channel = new RS485Channel(this.ChannelIndex);
-            return channel;
+            return new RS485Channel(this.ChannelIndex);
         }
         public override string ToString()
         {
