@@ -235,7 +235,7 @@ namespace Valmebex.Logger.DeltaSeries {
 	{
 	    switch ( args.Phase )
 	    {
-        case 0:
+        case CommandPhase.Configuration:
             {
                 // Common Commands get from base class
                 IEnumerable<DeltaCommand> commonCommands = base.GetCommands( args );
@@ -255,7 +255,7 @@ namespace Valmebex.Logger.DeltaSeries {
                 // this phase.
                 return commonCommands.Concat( lstCommand ).Distinct();
             }
-        case 1:
+        case CommandPhase.Alarm:
             // Only a definite true enables the sub alarm commands. Without a modem, or in any
             // other phase, the result is empty.
             if ( args.Config.LoggerInformation.HasModem.Value == true)
