@@ -442,38 +442,38 @@ namespace Valmebex.Logger.DeltaSeries
             elementSerialChannel.SetAttribute("SMSDataInterval", ((DopplerSensorCommand)m_channel.Configuration).SMSDataInterval.ToString());
 
             XmlElement elementChannelFlow = elementSerialChannel.AppendChild(XMLDocument.CreateElement("Flow")) as XmlElement;
-            elementChannelFlow.SetAttribute("LoggingEnable", ((DopplerBaseCommand)((RS485Channel)m_channel).FlowCommand).LoggingEnable.ToString());
-            elementChannelFlow.SetAttribute("MessagingEnabled", ((DopplerBaseCommand)((RS485Channel)m_channel).FlowCommand).MessagingEnabled.ToString());
+            elementChannelFlow.SetAttribute("LoggingEnable", ((RS485Channel)m_channel).FlowCommand.LoggingEnable.ToString());
+            elementChannelFlow.SetAttribute("MessagingEnabled", ((RS485Channel)m_channel).FlowCommand.MessagingEnabled.ToString());
             elementChannelFlow.SetAttribute("PipeAreaSource", ((RS485Channel)m_channel).FlowCommand.PipeAreaSource.ToString());
             elementChannelFlow.SetAttribute("PipeDiameter", ((RS485Channel)m_channel).FlowCommand.PipeDiameter.ToString());
             elementChannelFlow.SetAttribute("SensorOffset", ((RS485Channel)m_channel).FlowCommand.SensorOffset.ToString());
-            elementChannelFlow.SetAttribute("SMSMessageType", ((DopplerBaseCommand)((RS485Channel)m_channel).FlowCommand).SMSMessageType.ToString());
+            elementChannelFlow.SetAttribute("SMSMessageType", ((RS485Channel)m_channel).FlowCommand.SMSMessageType.ToString());
             elementChannelFlow.SetAttribute("CAL", ((RS485Channel)m_channel).FlowCommand.CAL.ToString());
-            elementChannelFlow.SetAttribute("ChannelDescriptionEnum", ((DopplerBaseCommand)((RS485Channel)m_channel).FlowCommand).ChannelDescriptionEnum.ToString());
-            elementChannelFlow.SetAttribute("UnitsEnum", ((DopplerBaseCommand)((RS485Channel)m_channel).FlowCommand).UnitsEnum.ToString());
+            elementChannelFlow.SetAttribute("ChannelDescriptionEnum", ((RS485Channel)m_channel).FlowCommand.ChannelDescriptionEnum.ToString());
+            elementChannelFlow.SetAttribute("UnitsEnum", ((RS485Channel)m_channel).FlowCommand.UnitsEnum.ToString());
             
             XmlElement elementChannelDepth = elementSerialChannel.AppendChild(XMLDocument.CreateElement("Depth")) as XmlElement;
-            elementChannelDepth.SetAttribute("LoggingEnable", ((DopplerBaseCommand)((RS485Channel)m_channel).DepthCommand).LoggingEnable.ToString());
-            elementChannelDepth.SetAttribute("MessagingEnabled", ((DopplerBaseCommand)((RS485Channel)m_channel).DepthCommand).MessagingEnabled.ToString());
-            elementChannelDepth.SetAttribute("SMSMessageType", ((DopplerBaseCommand)((RS485Channel)m_channel).DepthCommand).SMSMessageType.ToString());
+            elementChannelDepth.SetAttribute("LoggingEnable", ((RS485Channel)m_channel).DepthCommand.LoggingEnable.ToString());
+            elementChannelDepth.SetAttribute("MessagingEnabled", ((RS485Channel)m_channel).DepthCommand.MessagingEnabled.ToString());
+            elementChannelDepth.SetAttribute("SMSMessageType", ((RS485Channel)m_channel).DepthCommand.SMSMessageType.ToString());
             elementChannelDepth.SetAttribute("CAL", ((RS485Channel)m_channel).DepthCommand.CAL.ToString());
-            elementChannelDepth.SetAttribute("ChannelDescriptionEnum", ((DopplerBaseCommand)((RS485Channel)m_channel).DepthCommand).ChannelDescriptionEnum.ToString());
-            elementChannelDepth.SetAttribute("UnitsEnum", ((DopplerBaseCommand)((RS485Channel)m_channel).DepthCommand).UnitsEnum.ToString());
+            elementChannelDepth.SetAttribute("ChannelDescriptionEnum", ((RS485Channel)m_channel).DepthCommand.ChannelDescriptionEnum.ToString());
+            elementChannelDepth.SetAttribute("UnitsEnum", ((RS485Channel)m_channel).DepthCommand.UnitsEnum.ToString());
 
             XmlElement elementChannelTemperature = elementSerialChannel.AppendChild(XMLDocument.CreateElement("Temperature")) as XmlElement;
-            elementChannelTemperature.SetAttribute("LoggingEnable", ((DopplerBaseCommand)((RS485Channel)m_channel).TemperatureCommand).LoggingEnable.ToString());
-            elementChannelTemperature.SetAttribute("MessagingEnabled", ((DopplerBaseCommand)((RS485Channel)m_channel).TemperatureCommand).MessagingEnabled.ToString());
-            elementChannelTemperature.SetAttribute("SMSMessageType", ((DopplerBaseCommand)((RS485Channel)m_channel).TemperatureCommand).SMSMessageType.ToString());
-            elementChannelTemperature.SetAttribute("ChannelDescriptionEnum", ((DopplerBaseCommand)((RS485Channel)m_channel).TemperatureCommand).ChannelDescriptionEnum.ToString());
-            elementChannelTemperature.SetAttribute("UnitsEnum", ((DopplerBaseCommand)((RS485Channel)m_channel).TemperatureCommand).UnitsEnum.ToString());
+            elementChannelTemperature.SetAttribute("LoggingEnable", ((RS485Channel)m_channel).TemperatureCommand.LoggingEnable.ToString());
+            elementChannelTemperature.SetAttribute("MessagingEnabled", ((RS485Channel)m_channel).TemperatureCommand.MessagingEnabled.ToString());
+            elementChannelTemperature.SetAttribute("SMSMessageType", ((RS485Channel)m_channel).TemperatureCommand.SMSMessageType.ToString());
+            elementChannelTemperature.SetAttribute("ChannelDescriptionEnum", ((RS485Channel)m_channel).TemperatureCommand.ChannelDescriptionEnum.ToString());
+            elementChannelTemperature.SetAttribute("UnitsEnum", ((RS485Channel)m_channel).TemperatureCommand.UnitsEnum.ToString());
 
             XmlElement elementChannelVelocity = elementSerialChannel.AppendChild(XMLDocument.CreateElement("Velocity")) as XmlElement;
-            elementChannelVelocity.SetAttribute("LoggingEnable", ((DopplerBaseCommand)((RS485Channel)m_channel).VelocityCommand).LoggingEnable.ToString());
-            elementChannelVelocity.SetAttribute("MessagingEnabled", ((DopplerBaseCommand)((RS485Channel)m_channel).VelocityCommand).MessagingEnabled.ToString());
-            elementChannelVelocity.SetAttribute("SMSMessageType", ((DopplerBaseCommand)((RS485Channel)m_channel).VelocityCommand).SMSMessageType.ToString());
+            elementChannelVelocity.SetAttribute("LoggingEnable", ((RS485Channel)m_channel).VelocityCommand.LoggingEnable.ToString());
+            elementChannelVelocity.SetAttribute("MessagingEnabled", ((RS485Channel)m_channel).VelocityCommand.MessagingEnabled.ToString());
+            elementChannelVelocity.SetAttribute("SMSMessageType", ((RS485Channel)m_channel).VelocityCommand.SMSMessageType.ToString());
             elementChannelVelocity.SetAttribute("CAL", ((RS485Channel)m_channel).VelocityCommand.CAL.ToString());
-            elementChannelVelocity.SetAttribute("ChannelDescriptionEnum", ((DopplerBaseCommand)((RS485Channel)m_channel).VelocityCommand).ChannelDescriptionEnum.ToString());
-            elementChannelVelocity.SetAttribute("UnitsEnum", ((DopplerBaseCommand)((RS485Channel)m_channel).VelocityCommand).UnitsEnum.ToString());
+            elementChannelVelocity.SetAttribute("ChannelDescriptionEnum", ((RS485Channel)m_channel).VelocityCommand.ChannelDescriptionEnum.ToString());
+            elementChannelVelocity.SetAttribute("UnitsEnum", ((RS485Channel)m_channel).VelocityCommand.UnitsEnum.ToString());
         }
 
         /// <summary>
@@ -546,47 +546,47 @@ namespace Valmebex.Logger.DeltaSeries
                 XmlElement elementChannelFlow = elementSerial.GetElementsByTagName("Flow")[0] as XmlElement;
                 if (elementChannelFlow != null)
                 {
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).FlowCommand).LoggingEnable.Parse( GetXMLAttributeString(elementChannelFlow, "LoggingEnable", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).FlowCommand).MessagingEnabled.Parse( GetXMLAttributeString(elementChannelFlow, "MessagingEnabled", string.Empty));
+                    ((RS485Channel)m_channel).FlowCommand.LoggingEnable.Parse( GetXMLAttributeString(elementChannelFlow, "LoggingEnable", string.Empty));
+                    ((RS485Channel)m_channel).FlowCommand.MessagingEnabled.Parse( GetXMLAttributeString(elementChannelFlow, "MessagingEnabled", string.Empty));
                     ((RS485Channel)m_channel).FlowCommand.PipeAreaSource.Parse( GetXMLAttributeString(elementChannelFlow, "PipeAreaSource", string.Empty));
                     ((RS485Channel)m_channel).FlowCommand.PipeDiameter.Parse( GetXMLAttributeString(elementChannelFlow, "PipeDiameter", string.Empty));
                     ((RS485Channel)m_channel).FlowCommand.SensorOffset.Parse( GetXMLAttributeString(elementChannelFlow, "SensorOffset", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).FlowCommand).SMSMessageType.Parse( GetXMLAttributeString(elementChannelFlow, "SMSMessageType", string.Empty));
+                    ((RS485Channel)m_channel).FlowCommand.SMSMessageType.Parse( GetXMLAttributeString(elementChannelFlow, "SMSMessageType", string.Empty));
                     ((RS485Channel)m_channel).FlowCommand.CAL.Parse( GetXMLAttributeString(elementChannelFlow, "CAL", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).FlowCommand).ChannelDescriptionEnum.Parse( GetXMLAttributeString(elementChannelFlow, "ChannelDescriptionEnum", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).FlowCommand).UnitsEnum.Parse( GetXMLAttributeString(elementChannelFlow, "UnitsEnum", string.Empty));
+                    ((RS485Channel)m_channel).FlowCommand.ChannelDescriptionEnum.Parse( GetXMLAttributeString(elementChannelFlow, "ChannelDescriptionEnum", string.Empty));
+                    ((RS485Channel)m_channel).FlowCommand.UnitsEnum.Parse( GetXMLAttributeString(elementChannelFlow, "UnitsEnum", string.Empty));
                 }
 
                 XmlElement elementChannelDepth = elementSerial.GetElementsByTagName("Depth")[0] as XmlElement;
                 if (elementChannelDepth != null)
                 {
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).DepthCommand).LoggingEnable.Parse( GetXMLAttributeString(elementChannelDepth, "LoggingEnable", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).DepthCommand).MessagingEnabled.Parse( GetXMLAttributeString(elementChannelDepth, "MessagingEnabled", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).DepthCommand).SMSMessageType.Parse( GetXMLAttributeString(elementChannelDepth, "SMSMessageType", string.Empty));
+                    ((RS485Channel)m_channel).DepthCommand.LoggingEnable.Parse( GetXMLAttributeString(elementChannelDepth, "LoggingEnable", string.Empty));
+                    ((RS485Channel)m_channel).DepthCommand.MessagingEnabled.Parse( GetXMLAttributeString(elementChannelDepth, "MessagingEnabled", string.Empty));
+                    ((RS485Channel)m_channel).DepthCommand.SMSMessageType.Parse( GetXMLAttributeString(elementChannelDepth, "SMSMessageType", string.Empty));
                     ((RS485Channel)m_channel).DepthCommand.CAL.Parse( GetXMLAttributeString(elementChannelDepth, "CAL", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).DepthCommand).ChannelDescriptionEnum.Parse( GetXMLAttributeString(elementChannelDepth, "ChannelDescriptionEnum", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).DepthCommand).UnitsEnum.Parse( GetXMLAttributeString(elementChannelDepth, "UnitsEnum", string.Empty));
+                    ((RS485Channel)m_channel).DepthCommand.ChannelDescriptionEnum.Parse( GetXMLAttributeString(elementChannelDepth, "ChannelDescriptionEnum", string.Empty));
+                    ((RS485Channel)m_channel).DepthCommand.UnitsEnum.Parse( GetXMLAttributeString(elementChannelDepth, "UnitsEnum", string.Empty));
                 }
 
                 XmlElement elementChannelTemperature = elementSerial.GetElementsByTagName("Temperature")[0] as XmlElement;
                 if (elementChannelTemperature != null)
                 {
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).TemperatureCommand).LoggingEnable.Parse( GetXMLAttributeString(elementChannelTemperature, "LoggingEnable", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).TemperatureCommand).MessagingEnabled.Parse( GetXMLAttributeString(elementChannelTemperature, "MessagingEnabled", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).TemperatureCommand).SMSMessageType.Parse( GetXMLAttributeString(elementChannelTemperature, "SMSMessageType", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).TemperatureCommand).ChannelDescriptionEnum.Parse( GetXMLAttributeString(elementChannelTemperature, "ChannelDescriptionEnum", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).TemperatureCommand).UnitsEnum.Parse( GetXMLAttributeString(elementChannelTemperature, "UnitsEnum", string.Empty));
+                    ((RS485Channel)m_channel).TemperatureCommand.LoggingEnable.Parse( GetXMLAttributeString(elementChannelTemperature, "LoggingEnable", string.Empty));
+                    ((RS485Channel)m_channel).TemperatureCommand.MessagingEnabled.Parse( GetXMLAttributeString(elementChannelTemperature, "MessagingEnabled", string.Empty));
+                    ((RS485Channel)m_channel).TemperatureCommand.SMSMessageType.Parse( GetXMLAttributeString(elementChannelTemperature, "SMSMessageType", string.Empty));
+                    ((RS485Channel)m_channel).TemperatureCommand.ChannelDescriptionEnum.Parse( GetXMLAttributeString(elementChannelTemperature, "ChannelDescriptionEnum", string.Empty));
+                    ((RS485Channel)m_channel).TemperatureCommand.UnitsEnum.Parse( GetXMLAttributeString(elementChannelTemperature, "UnitsEnum", string.Empty));
                 }
 
                 XmlElement elementChannelVelocity = elementSerial.GetElementsByTagName("Velocity")[0] as XmlElement;
                 if (elementChannelVelocity != null)
                 {
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).VelocityCommand).LoggingEnable.Parse( GetXMLAttributeString(elementChannelVelocity, "LoggingEnable", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).VelocityCommand).MessagingEnabled.Parse( GetXMLAttributeString(elementChannelVelocity, "MessagingEnabled", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).VelocityCommand).SMSMessageType.Parse( GetXMLAttributeString(elementChannelVelocity, "SMSMessageType", string.Empty));
+                    ((RS485Channel)m_channel).VelocityCommand.LoggingEnable.Parse( GetXMLAttributeString(elementChannelVelocity, "LoggingEnable", string.Empty));
+                    ((RS485Channel)m_channel).VelocityCommand.MessagingEnabled.Parse( GetXMLAttributeString(elementChannelVelocity, "MessagingEnabled", string.Empty));
+                    ((RS485Channel)m_channel).VelocityCommand.SMSMessageType.Parse( GetXMLAttributeString(elementChannelVelocity, "SMSMessageType", string.Empty));
                     ((RS485Channel)m_channel).VelocityCommand.CAL.Parse( GetXMLAttributeString(elementChannelVelocity, "CAL", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).VelocityCommand).ChannelDescriptionEnum.Parse( GetXMLAttributeString(elementChannelVelocity, "ChannelDescriptionEnum", string.Empty));
-                    ((DopplerBaseCommand)((RS485Channel)m_channel).VelocityCommand).UnitsEnum.Parse( GetXMLAttributeString(elementChannelVelocity, "UnitsEnum", string.Empty));
+                    ((RS485Channel)m_channel).VelocityCommand.ChannelDescriptionEnum.Parse( GetXMLAttributeString(elementChannelVelocity, "ChannelDescriptionEnum", string.Empty));
+                    ((RS485Channel)m_channel).VelocityCommand.UnitsEnum.Parse( GetXMLAttributeString(elementChannelVelocity, "UnitsEnum", string.Empty));
                 }
             }
         }
