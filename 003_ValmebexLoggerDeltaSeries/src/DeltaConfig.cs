@@ -14,7 +14,6 @@ using Valmebex.Logger.DeltaSeries.Fields;
 using Valmebex.Utilities;
 
 
-using LevelNamespace = Valmebex.Logger.DeltaSeries;
 using Valmebex.UILibrary;
 namespace Valmebex.Logger.DeltaSeries
 {
@@ -339,7 +338,7 @@ namespace Valmebex.Logger.DeltaSeries
         /// This would also permit us to carter for the future if a 8x8 w/ acdc got added.
         /// </summary>
         /// <returns></returns>
-        public IEnumerable<LevelNamespace.DataChannelBase> GetDataChannels()
+        public IEnumerable<DataChannelBase> GetDataChannels()
         {
             // Flattens the data channels of every non-shadow and serial channel.
             return (Channels.SelectMany(p => p.GetDataChannels()));
