@@ -221,14 +221,14 @@ namespace Valmebex.Logger.DeltaSeries
             if (Channel is ACDCChannel)
             {
                 ACDCChannel channel = (ACDCChannel)Channel;
-                XmlElement elementAlarm;                
-                if (TryGetElement("ShadowChannel", objChannelConfigElement, out elementAlarm))
+                XmlElement elementShadow;                
+                if (TryGetElement("ShadowChannel", objChannelConfigElement, out elementShadow))
                 {
                     // The one-argument constructor leaves Channel null. LoadXMLData then runs
                     // LoadChannelXML on the shadow config, which creates the channel from the
                     // stored ID.
                     DeltaChannelConfig shadowChannelConfig = new DeltaChannelConfig((DeltaConfig) LoggerConfig);
-                    shadowChannelConfig.LoadXMLData(elementAlarm);
+                    shadowChannelConfig.LoadXMLData(elementShadow);
                     // The loaded channel is flagged as a shadow, and AcceptChanges records that
                     // flag as its accepted state rather than as a pending edit.
                     shadowChannelConfig.Channel.Configuration.IsShadowChannel.Value = true;

@@ -367,15 +367,13 @@ namespace Valmebex.Logger.DeltaSeries
 
         public void AcceptAllChanges()
         {
-            var commandPool = GetAllCommands();
-            foreach (var cmd in commandPool)
+            foreach (var cmd in GetAllCommands())
                 cmd.AcceptChanges();
         }
 
         public void RejectAllChanges()
         {
-            var commandPool = GetAllCommands();
-            foreach (var cmd in commandPool)
+            foreach (var cmd in GetAllCommands())
                 cmd.RejectChanges();
         }
 

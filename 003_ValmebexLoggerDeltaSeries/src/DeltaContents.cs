@@ -185,7 +185,7 @@ namespace Valmebex.Logger.DeltaSeries
                 command.AcceptChanges();
                 logger.SendCommand(command, reports, "", Commands.CommandFormat.Verifiable, CommunicationMethod.TCP_IP);
                 // Drops the . and .. entries and ties each kept entry to the querying logger.
-                var tempChildren = command.Contents.FindAll(item =>
+                Children = command.Contents.FindAll(item =>
                     {
                         if (item.Name != "." && item.Name != "..")
                         {
@@ -193,8 +193,7 @@ namespace Valmebex.Logger.DeltaSeries
                             return true;
                         }
                         return false;
-                    });
-                Children = tempChildren.ToArray();
+                    }).ToArray();
                 // True once the listing was requested and Children replaced, even when the listing
                 // is empty.
                 bIsSucceeded = true;

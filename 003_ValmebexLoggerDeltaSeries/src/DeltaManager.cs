@@ -553,8 +553,7 @@ namespace Valmebex.Logger.DeltaSeries
         {
             lock (this.loggerPadlock)
             {
-                var exists = this.m_Loggers.Contains(logger);
-                if (!exists)
+                if (!this.m_Loggers.Contains(logger))
                 {
                     AttachLoggerEventHandlers(logger);
                     this.m_Loggers.Add(logger);
