@@ -14,7 +14,6 @@ using Valmebex.Logger.DeltaSeries.Fields;
 using Valmebex.Utilities;
 
 
-using LevelNamespace = Valmebex.Logger.DeltaSeries;
 using Valmebex.UILibrary;
 namespace Valmebex.Logger.DeltaSeries
 {
@@ -90,8 +89,8 @@ namespace Valmebex.Logger.DeltaSeries
 			        // Turn on
 			        if (DigitalChannels.Length > 0 && AnalogueChannels.Length > 0)
 			        {
-			            ((ChannelConfigCommand)DigitalChannels[0].DigitalCommand).SMSMessageType.Value = (MessageTypeCode)252;
-			            ((ChannelConfigCommand)AnalogueChannels[0].AnalogueCommand).SMSMessageType.Value = (MessageTypeCode)252;
+			            DigitalChannels[0].DigitalCommand.SMSMessageType.Value = MessageTypeCode.PrimaryEventExtended;
+			            AnalogueChannels[0].AnalogueCommand.SMSMessageType.Value = MessageTypeCode.LoggerFunctionStatus;
 			        }
 
 			    }
@@ -100,8 +99,8 @@ namespace Valmebex.Logger.DeltaSeries
 			        // Turn off
 			        if (DigitalChannels.Length > 0 && AnalogueChannels.Length > 0)
 			        {
-			            ((ChannelConfigCommand)DigitalChannels[0].DigitalCommand).SMSMessageType.Value = (MessageTypeCode)243;
-			            ((ChannelConfigCommand)AnalogueChannels[0].AnalogueCommand).SMSMessageType.Value = (MessageTypeCode)242;
+			            DigitalChannels[0].DigitalCommand.SMSMessageType.Value = MessageTypeCode.PrimaryEvent;
+			            AnalogueChannels[0].AnalogueCommand.SMSMessageType.Value = MessageTypeCode.LoggerFunctionReading;
 
 			        }
 
@@ -339,7 +338,7 @@ namespace Valmebex.Logger.DeltaSeries
         /// This would also permit us to carter for the future if a 8x8 w/ acdc got added.
         /// </summary>
         /// <returns></returns>
-        public IEnumerable<LevelNamespace.DataChannelBase> GetDataChannels()
+        public IEnumerable<DataChannelBase> GetDataChannels()
         {
             // Flattens the data channels of every non-shadow and serial channel.
             return (Channels.SelectMany(p => p.GetDataChannels()));
@@ -368,15 +367,13 @@ namespace Valmebex.Logger.DeltaSeries
 
         public void AcceptAllChanges()
         {
-            var commandPool = GetAllCommands();
-            foreach (var cmd in commandPool)
+            foreach (var cmd in GetAllCommands())
                 cmd.AcceptChanges();
         }
 
         public void RejectAllChanges()
         {
-            var commandPool = GetAllCommands();
-            foreach (var cmd in commandPool)
+            foreach (var cmd in GetAllCommands())
                 cmd.RejectChanges();
         }
 
@@ -453,7 +450,7 @@ namespace Valmebex.Logger.DeltaSeries
         /// </summary>
         public void RefreshChannelLayout()
         {
-            ChangeChannelLayout((int)LoggerInformation.DigitalChannels.Value,
+            ChangeChannelLayout(LoggerInformation.DigitalChannels.Value,
                                 LoggerInformation.AnalogueChannels.Channels);
         }
 
@@ -605,7 +602,7 @@ namespace Valmebex.Logger.DeltaSeries
                                 ChannelType.Analogue,
                                 SubChannel.Primary,
                                 false),
-                            (int)LoggerInformation.PressureRating.Value
+                            LoggerInformation.PressureRating.Value
                             );
 
                         newAnalogueChannel.Add(newAnalogueChannelTemp);
@@ -657,8 +654,8 @@ namespace Valmebex.Logger.DeltaSeries
 
             if (DigitalChannels.Length > 0 && AnalogueChannels.Length > 0)
             {
-                if ((int)((ChannelConfigCommand)(DigitalChannels[0].DigitalCommand)).SMSMessageType.Value == 252 &&
-                    (int)((ChannelConfigCommand)(AnalogueChannels[0].AnalogueCommand)).SMSMessageType.Value == 252)
+                if (DigitalChannels[0].DigitalCommand.SMSMessageType.Value == MessageTypeCode.PrimaryEventExtended &&
+                    AnalogueChannels[0].AnalogueCommand.SMSMessageType.Value == MessageTypeCode.LoggerFunctionStatus)
                     isSMSCompressionEnabled = true;
                 else
                     isSMSCompressionEnabled = false;
@@ -978,9 +975,7 @@ namespace Valmebex.Logger.DeltaSeries
         {
             base.GetCustomLoggerInfo(strMessage, ref arData);
 
-            string str = strMessage;            
-
-            switch (str)
+            switch (strMessage)
             {
                 case "getreportsitedetails":
                     return AssembleCustomLoggerInfo(ref arData);
@@ -1098,8 +1093,8 @@ namespace Valmebex.Logger.DeltaSeries
         /// </summary>
         private static void AddReportGap(List<object> arData)
         {
-            arData.Add((object)reportEmpty);
-            arData.Add((object)reportEmpty);
+            arData.Add(reportEmpty);
+            arData.Add(reportEmpty);
         }
 
         /// <summary>
@@ -1143,7 +1138,7 @@ namespace Valmebex.Logger.DeltaSeries
         {
             int count = 1;
             
-            foreach (var temperment in LoggerInformation.AnalogueChannels.Channels)
+            foreach (var channelDescriptor in LoggerInformation.AnalogueChannels.Channels)
             {
                 
                 arData.Add("<Analogue Channel >" + count);
@@ -1158,24 +1153,24 @@ namespace Valmebex.Logger.DeltaSeries
 
                 var analogString = string.Empty;
 
-                if (temperment.HasCurrent)
+                if (channelDescriptor.HasCurrent)
                 {
 
                     if (listItemWritten)
                         analogString += ", ";
-                    analogString += temperment.HasCurrent ? Resources.String_AnalogChannel_Current : string.Empty;
+                    analogString += channelDescriptor.HasCurrent ? Resources.String_AnalogChannel_Current : string.Empty;
                 }
-                if (temperment.HasMilliVolt)
+                if (channelDescriptor.HasMilliVolt)
                 {
                     if (listItemWritten)
                         analogString += ", ";
-                    analogString += temperment.HasMilliVolt ? Resources.String_AnalogChannel_External : string.Empty;
+                    analogString += channelDescriptor.HasMilliVolt ? Resources.String_AnalogChannel_External : string.Empty;
                 }
-                if (temperment.HasVoltage)
+                if (channelDescriptor.HasVoltage)
                 {
                     if (listItemWritten)
                         analogString += ", ";
-                    analogString += temperment.HasVoltage ? Resources.String_AnalogChannel_Voltage : string.Empty;
+                    analogString += channelDescriptor.HasVoltage ? Resources.String_AnalogChannel_Voltage : string.Empty;
                 }
                 
                 arData.Add(analogString);
@@ -1232,11 +1227,10 @@ namespace Valmebex.Logger.DeltaSeries
 
                     // The layout is rebuilt only after the channel counts are parsed. Control
                     // outputs must exist before LoadXMLControlOutputs fills them.
-                    ChangeChannelLayout((int)LoggerInformation.DigitalChannels.Value,
+                    ChangeChannelLayout(LoggerInformation.DigitalChannels.Value,
                                     LoggerInformation.AnalogueChannels.Channels);
 
-                    var controlOutputs = LoggerInformation.ControlOutputCount.Value;
-                    UpdateControlOutputs(controlOutputs);
+                    UpdateControlOutputs(LoggerInformation.ControlOutputCount.Value);
                     
 
 
@@ -1380,7 +1374,7 @@ namespace Valmebex.Logger.DeltaSeries
             ftpConfiguration.SetAttribute("Username", this.FTPConfiguration.Username.Value);
             ftpConfiguration.SetAttribute("Password", ConfigFile.Encrypt(this.FTPConfiguration.Password.Value));
             
-            var registrationRetry = smsConfiguration.AppendChild(XMLDocument.CreateElement("RegistrationRetry"));
+            smsConfiguration.AppendChild(XMLDocument.CreateElement("RegistrationRetry"));
 
             var modemPowerSchedule = objLoggerConfigElement.AppendChild(XMLDocument.CreateElement("ModemPowerSchedule")) as XmlElement;
 
@@ -1438,7 +1432,7 @@ namespace Valmebex.Logger.DeltaSeries
         {
             foreach(var item in ControlOutputs)
             {
-                var output = controlOutputsElement.OwnerDocument.CreateElement("OutputGroup") as XmlElement;
+                var output = controlOutputsElement.OwnerDocument.CreateElement("OutputGroup");
                 output.SetAttribute("Index", item.Index.ToString());
 
                 var sb = new StringBuilder();
@@ -1518,7 +1512,7 @@ namespace Valmebex.Logger.DeltaSeries
 
             // The layout is first built from the cloned counts, then replaced by clones of this
             // config's own channels.
-            cloneDeltaConfig.ChangeChannelLayout((int)cloneDeltaConfig.LoggerInformation.DigitalChannels.Value, cloneDeltaConfig.LoggerInformation.AnalogueChannels.Channels);
+            cloneDeltaConfig.ChangeChannelLayout(cloneDeltaConfig.LoggerInformation.DigitalChannels.Value, cloneDeltaConfig.LoggerInformation.AnalogueChannels.Channels);
             cloneDeltaConfig.ChangeChannelLayout(DigitalChannels,AnalogueChannels);
 
             // Only the control output count is carried over; the outputs are created fresh by
