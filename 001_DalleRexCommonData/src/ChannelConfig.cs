@@ -10,7 +10,7 @@ namespace DalleRex.CommonData
 	/// <summary>
 	/// Configuration of a single logger channel.
 	/// </summary>
-	public class ChannelConfig : PropertyChangeTracker
+	public partial class ChannelConfig : PropertyChangeTracker
 	{
 		#region Members
 		/// <summary>
